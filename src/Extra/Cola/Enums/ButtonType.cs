@@ -1,0 +1,12 @@
+namespace Extra.Cola.Enums
+{
+	/// <summary>
+	/// Press behaviours a button can have.
+	/// </summary>
+	public enum ButtonType
+	{
+		Click,		
+		Toggle,
+		Push
+	}
+}

@@ -1,0 +1,13 @@
+namespace Obneria.Helpers.Enums
+{
+	/// <summary>
+	/// The four diagonal moves.
+	/// </summary>
+	public enum SpiderDirections
+	{
+		UpRight,
+		UpLeft,
+		DownRight,
+		DownLeft,
+	}
+}
