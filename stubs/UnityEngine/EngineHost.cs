@@ -47,8 +47,8 @@ namespace UnityEngine
             if (Input._held && _pressed) SendAll(_pressed._go, "OnMouseDrag");
             Starts();
             Each("Update");
-            foreach (var r in _routines.ToArray()) if (r.Frame != _frame && r.Owner && r.Owner._go.activeInHierarchy && r.WakeAt <= Now + 1e-7 && (r.Waiting == null || r.Waiting._done)) Step(r);
-            _routines.RemoveAll(r => r.Done._done || !r.Owner || !r.Owner._go.activeInHierarchy);
+            foreach (var r in _routines.ToArray()) if (r.Frame != _frame && r.Alive && r.WakeAt <= Now + 1e-7 && (r.Waiting == null || r.Waiting._done)) Step(r);
+            _routines.RemoveAll(r => r.Done._done || !r.Alive);
             Each("LateUpdate");
             var dead = _toDestroy.ToArray();
             _toDestroy.Clear();
@@ -138,12 +138,12 @@ namespace UnityEngine
             _touching.UnionWith(now);
         }
 
-        internal static Component NewComponent(GameObject go, Type type, bool load)
+        internal static Component NewComponent(GameObject go, Type type, bool load, int depth = 0, List<Type> path = null)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (r.type != null && go._components.Find(c => r.type.IsInstanceOfType(c)) == null) NewComponent(go, Serializer.Concrete(r.type), load);
+                if (r.type != null && go._components.Find(c => r.type.IsInstanceOfType(c)) == null) NewComponent(go, Serializer.Concrete(r.type), load, depth, path);
             var comp = type == typeof(Transform) ? go.transform : Attach(go, (Component)Serializer.Create(type));
-            Serializer.Fill(comp, load, 0, null);
+            Serializer.Fill(comp, load, depth, path);
             if (load && comp is MonoBehaviour m) m._deferred = true;
             else HierarchyChanged(go);
             return comp;
@@ -259,6 +259,7 @@ namespace UnityEngine
             public Coroutine Waiting;
             public double WakeAt;
             public int Frame;
+            public bool Alive => Owner && Owner._go != null && Owner._go.activeInHierarchy;
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

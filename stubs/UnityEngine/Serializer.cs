@@ -37,6 +37,7 @@ namespace UnityEngine
         static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
         static Type Element(Type t) => t.IsArray ? t.GetElementType() : IsList(t) ? t.GetGenericArguments()[0] : null;
 
+#pragma warning disable SYSLIB0050
         // A [Serializable] class or struct of the game (or a Unity value type) that Unity writes field by field.
         internal static bool Composite(Type t) => !t.IsPrimitive && !t.IsEnum && !t.IsAbstract && !t.IsInterface && !t.IsGenericTypeDefinition &&
             (t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly &&
@@ -45,7 +46,8 @@ namespace UnityEngine
         static bool Plain(Type t) => t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || Composite(t);
         static bool Supported(Type t) => Plain(t) || (t.IsArray && t.GetArrayRank() == 1 && Plain(t.GetElementType())) || (IsList(t) && Plain(Element(t)));
 
-        static bool Serialized(FieldInfo f) => !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized &&
+#pragma warning restore SYSLIB0050
+        static bool Serialized(FieldInfo f) => !f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute), false) &&
             (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Supported(f.FieldType);
 
         // Unity's serialized fields, base class first; with copy, every non-runtime field of the engine's own types too.
@@ -107,7 +109,7 @@ namespace UnityEngine
                 if (typeof(Component).IsAssignableFrom(t))
                 {
                     var go = EngineHost.Prefab(name);
-                    return t == typeof(Transform) ? go.transform : EngineHost.NewComponent(go, t, true);
+                    return t == typeof(Transform) ? go.transform : EngineHost.NewComponent(go, t, true, depth, path);
                 }
                 var o = (Object)Create(t);
                 o.name = name;
