@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, Type), MethodInfo> _methods = new Dictionary<(Type, string, Type), MethodInfo>();
         static Collider2D _pressed;
         static double _fixedTime;
-        internal static double Now;
+        static double _now;
         static int _frame;
 
         public static void Frames(int n)
@@ -30,13 +30,13 @@ namespace UnityEngine
         public static void Frame()
         {
             _frame++;
-            Now += FrameTime;
+            _now += FrameTime;
             Time.deltaTime = FrameTime;
             var loaded = Live.FindAll(c => c is MonoBehaviour m && m._deferred);
             foreach (MonoBehaviour m in loaded) m._deferred = false;
             foreach (var c in loaded) if (!c._destroyed) HierarchyChanged(c._go);
             Starts();
-            while (_fixedTime + 0.02 <= Now + 1e-7)
+            while (_fixedTime + 0.02 <= _now + 1e-7)
             {
                 _fixedTime += 0.02;
                 Time.deltaTime = 0.02f;
@@ -47,7 +47,7 @@ namespace UnityEngine
             if (Input._held && _pressed) SendAll(_pressed._go, "OnMouseDrag");
             Starts();
             Each("Update");
-            foreach (var r in _routines.ToArray()) if (r.Frame != _frame && r.Alive && r.WakeAt <= Now + 1e-7 && (r.Waiting == null || r.Waiting._done)) Step(r);
+            foreach (var r in _routines.ToArray()) if (r.Frame != _frame && r.Alive && r.WakeAt <= _now + 1e-7 && (r.Waiting == null || r.Waiting._done)) Step(r);
             _routines.RemoveAll(r => r.Done._done || !r.Alive);
             Each("LateUpdate");
             var dead = _toDestroy.ToArray();
@@ -65,7 +65,7 @@ namespace UnityEngine
             _routines.Clear();
             _touching.Clear();
             _pressed = null;
-            Now = _fixedTime = 0;
+            _now = _fixedTime = 0;
             _frame = 0;
             Time.deltaTime = 0;
             Input.Clear();
@@ -282,7 +282,7 @@ namespace UnityEngine
                 switch (top.Current)
                 {
                     case IEnumerator inner: r.Stack.Push(inner); continue;
-                    case WaitForSeconds w: r.WakeAt = Now + w._seconds; return;
+                    case WaitForSeconds w: r.WakeAt = _now + w._seconds; return;
                     case Coroutine c: r.Waiting = c; return;
                     default: return;
                 }

@@ -25,7 +25,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get => _parent == null ? _localRotation : Quaternion.Mul(_parent.rotation, _localRotation).Normalized();
-            set => _localRotation = (_parent == null ? value.Normalized() : Quaternion.Mul(_parent.rotation.Inverse(), value.Normalized())).Normalized();
+            set => _localRotation = (_parent == null ? value : Quaternion.Mul(_parent.rotation.Inverse(), value.Normalized())).Normalized();
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
