@@ -111,11 +111,13 @@ namespace DG.Tweening
 		// Blendable: adds its change to the colour each frame, so other colour tweens on the same renderer still count.
 		public static Tweener DOBlendableColor(this SpriteRenderer target, Color endValue, float duration)
 		{
-			var change = endValue - target.color;
-			var done = 0f;
+			var c = target.color;
+			float r = endValue.r - c.r, g = endValue.g - c.g, b = endValue.b - c.b, a = endValue.a - c.a, done = 0f;
 			return DOTween.To(() => 0f, x =>
 			{
-				target.color += change * (x - done);
+				var now = target.color;
+				var d = x - done;
+				target.color = new Color(now.r + r * d, now.g + g * d, now.b + b * d, now.a + a * d);
 				done = x;
 			}, 1f, duration).SetTarget(target);
 		}
@@ -159,11 +161,10 @@ namespace DG.Tweening
 			}, to, duration);
 		}
 
-		public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true)
+		// The engine has no time scale, so frame time is already unscaled time.
+		public static Tween DelayedCall(float delay, TweenCallback callback)
 		{
-			var tween = DOTween.To(() => 0f, x => { }, 1f, delay).OnComplete(callback);
-			tween.ignoreTimeScale = ignoreTimeScale;
-			return tween;
+			return DOTween.To(() => 0f, x => { }, 1f, delay).OnComplete(callback);
 		}
 	}
 }

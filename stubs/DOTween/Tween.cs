@@ -16,7 +16,7 @@ namespace DG.Tweening
 	{
 		internal object target;
 		internal float duration, elapsed;
-		internal bool started, paused, killed, ignoreTimeScale;
+		internal bool started, paused, killed;
 		internal Ease ease = Ease.OutQuad;
 		internal AnimationCurve curve;
 		internal TweenCallback onComplete, onUpdate;
@@ -38,7 +38,8 @@ namespace DG.Tweening
 				Startup();
 			}
 			elapsed += dt;
-			var end = elapsed >= duration;
+			// A little slack, so that 60 frames of 1/60 s make one second.
+			var end = elapsed + 1e-5f >= duration;
 			var t = end ? 1f : elapsed / duration;
 			Apply(curve != null ? curve.Evaluate(t) : EaseFunctions.Evaluate(ease, t), end);
 			onUpdate?.Invoke();
@@ -80,9 +81,7 @@ namespace DG.Tweening
 			if (_runner == null)
 			{
 				Tweens.Clear();
-				var go = new GameObject("[DOTween]");
-				go.hideFlags = HideFlags.HideAndDontSave;
-				_runner = go.AddComponent<TweenRunner>();
+				_runner = new GameObject("[DOTween]").AddComponent<TweenRunner>();
 			}
 			Tweens.Add(tween);
 			return tween;
@@ -107,7 +106,7 @@ namespace DG.Tweening
 			for (int i = 0, n = Tweens.Count; i < n; i++)
 			{
 				var t = Tweens[i];
-				if (!t.killed && !t.paused) t.Step(t.ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime);
+				if (!t.killed && !t.paused) t.Step(Time.deltaTime);
 			}
 		}
 	}

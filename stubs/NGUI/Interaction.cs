@@ -43,8 +43,9 @@ namespace Plugins.Extensions.NGUI.Scripts.Interaction
 		// the target level clear of the map's lower edge.
 		public void MyCenterOn(Transform target, Vector3 h)
 		{
-			var scrollView = GetComponentInParent<UIScrollView>();
-			var panel = scrollView != null ? scrollView.panel : null;
+			var p = transform;
+			while (p != null && p.GetComponent<UIScrollView>() == null) p = p.parent;
+			var panel = p != null ? p.GetComponent<UIScrollView>().panel : null;
 			if (panel == null || target == null) return;
 			var corners = panel.worldCorners;
 			var t = panel.transform;

@@ -31,9 +31,9 @@ namespace Plugins.Extensions.NGUI.Scripts.Internal
 		// The widget's rectangle in its parent's space, the pivot at its centre.
 		public void SetRect(float x, float y, float width, float height)
 		{
-			this.width = Mathf.RoundToInt(width);
-			this.height = Mathf.RoundToInt(height);
-			transform.localPosition = new Vector3(Mathf.Floor(x + width * 0.5f), Mathf.Floor(y + height * 0.5f), transform.localPosition.z);
+			this.width = Mathf.FloorToInt(width + 0.5f);
+			this.height = Mathf.FloorToInt(height + 0.5f);
+			transform.localPosition = new Vector3(Mathf.FloorToInt(x + width * 0.5f), Mathf.FloorToInt(y + height * 0.5f), transform.localPosition.z);
 		}
 
 		// Without an atlas there is no native size, so the size is kept.

@@ -53,7 +53,7 @@ namespace Plugins.Extensions.NGUI.Scripts.UI
 			{
 				Cameras.RemoveAll(c => c == null);
 				foreach (var c in Cameras)
-					if (c.isActiveAndEnabled) return c.GetComponent<Camera>();
+					if (c.enabled && c.gameObject.activeInHierarchy) return c.GetComponent<Camera>();
 				return Camera.main;
 			}
 		}
