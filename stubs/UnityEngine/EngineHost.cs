@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, Type), MethodInfo> _methods = new Dictionary<(Type, string, Type), MethodInfo>();
         static Collider2D _pressed;
         static double _fixedTime;
-        internal static double Now;
+        static double _now;
         static int _frame;
 
         public static void Frames(int n)
@@ -30,13 +30,13 @@ namespace UnityEngine
         public static void Frame()
         {
             _frame++;
-            Now += FrameTime;
+            _now += FrameTime;
             Time.deltaTime = FrameTime;
             var loaded = Live.FindAll(c => c is MonoBehaviour m && m._deferred);
             foreach (MonoBehaviour m in loaded) m._deferred = false;
             foreach (var c in loaded) if (!c._destroyed) HierarchyChanged(c._go);
             Starts();
-            while (_fixedTime + 0.02 <= Now + 1e-7)
+            while (_fixedTime + 0.02 <= _now + 1e-7)
             {
                 _fixedTime += 0.02;
                 Time.deltaTime = 0.02f;
@@ -47,8 +47,8 @@ namespace UnityEngine
             if (Input._held && _pressed) SendAll(_pressed._go, "OnMouseDrag");
             Starts();
             Each("Update");
-            foreach (var r in _routines.ToArray()) if (r.Frame != _frame && r.Owner && r.Owner._go.activeInHierarchy && r.WakeAt <= Now + 1e-7 && (r.Waiting == null || r.Waiting._done)) Step(r);
-            _routines.RemoveAll(r => r.Done._done || !r.Owner || !r.Owner._go.activeInHierarchy);
+            foreach (var r in _routines.ToArray()) if (r.Frame != _frame && r.Alive && r.WakeAt <= _now + 1e-7 && (r.Waiting == null || r.Waiting._done)) Step(r);
+            _routines.RemoveAll(r => r.Done._done || !r.Alive);
             Each("LateUpdate");
             var dead = _toDestroy.ToArray();
             _toDestroy.Clear();
@@ -65,7 +65,7 @@ namespace UnityEngine
             _routines.Clear();
             _touching.Clear();
             _pressed = null;
-            Now = _fixedTime = 0;
+            _now = _fixedTime = 0;
             _frame = 0;
             Time.deltaTime = 0;
             Input.Clear();
@@ -138,12 +138,12 @@ namespace UnityEngine
             _touching.UnionWith(now);
         }
 
-        internal static Component NewComponent(GameObject go, Type type, bool load)
+        internal static Component NewComponent(GameObject go, Type type, bool load, int depth = 0, List<Type> path = null)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (r.type != null && go._components.Find(c => r.type.IsInstanceOfType(c)) == null) NewComponent(go, Serializer.Concrete(r.type), load);
+                if (r.type != null && go._components.Find(c => r.type.IsInstanceOfType(c)) == null) NewComponent(go, Serializer.Concrete(r.type), load, depth, path);
             var comp = type == typeof(Transform) ? go.transform : Attach(go, (Component)Serializer.Create(type));
-            Serializer.Fill(comp, load, 0, null);
+            Serializer.Fill(comp, load, depth, path);
             if (load && comp is MonoBehaviour m) m._deferred = true;
             else HierarchyChanged(go);
             return comp;
@@ -259,6 +259,7 @@ namespace UnityEngine
             public Coroutine Waiting;
             public double WakeAt;
             public int Frame;
+            public bool Alive => Owner && Owner._go != null && Owner._go.activeInHierarchy;
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -281,7 +282,7 @@ namespace UnityEngine
                 switch (top.Current)
                 {
                     case IEnumerator inner: r.Stack.Push(inner); continue;
-                    case WaitForSeconds w: r.WakeAt = Now + w._seconds; return;
+                    case WaitForSeconds w: r.WakeAt = _now + w._seconds; return;
                     case Coroutine c: r.Waiting = c; return;
                     default: return;
                 }
