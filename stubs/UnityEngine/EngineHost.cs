@@ -291,6 +291,12 @@ namespace UnityEngine
         }
     }
 
+    public static class Screen
+    {
+        public static int width => (int)EngineHost.ScreenSize.x;
+        public static int height => (int)EngineHost.ScreenSize.y;
+    }
+
     public static class Time
     {
         public static float deltaTime { get; internal set; }
