@@ -2,7 +2,6 @@
 // runs a scene: asset installers, mono installers, NonLazy roots, scene injection, Initialize, Tick, Dispose.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Plugins.Extensions.Zenject.Source.Main;
 using Plugins.Extensions.Zenject.Source.Usage;
 using UnityEngine;
@@ -46,9 +45,9 @@ namespace Plugins.Extensions.Zenject.Source.Install
         // inactive, and activate them afterwards, so their MonoBehaviours are injected before Awake/OnEnable.
         public void Run()
         {
-            Container = new DiContainer { Scene = SceneBehaviours };
+            Container = new DiContainer { Scene = () => FindObjectsOfType<MonoBehaviour>(true) };
             Container.BindInstance(this);
-            foreach (var behaviour in SceneBehaviours()) Container.QueueForInject(behaviour);
+            foreach (var behaviour in Container.Scene()) Container.QueueForInject(behaviour);
             foreach (var installer in ScriptableObjectInstallers)
             {
                 Container.Inject(installer);
@@ -78,11 +77,6 @@ namespace Plugins.Extensions.Zenject.Source.Install
             _tickables.Clear();
             for (var i = _disposables.Count - 1; i >= 0; i--) _disposables[i].Dispose();
             _disposables.Clear();
-        }
-
-        private IEnumerable<MonoBehaviour> SceneBehaviours()
-        {
-            return gameObject.scene.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<MonoBehaviour>(true));
         }
     }
 }
