@@ -1,5 +1,5 @@
 using System;
-using Plugins.Extensions.NGUI.Scripts.Interaction;
+using Plugins.Extensions.NGUI.Scripts.Internal;
 using UnityEngine;
 
 namespace Extra.Acme.Helpers
