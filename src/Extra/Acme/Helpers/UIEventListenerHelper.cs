@@ -5,16 +5,17 @@ using UnityEngine;
 namespace Extra.Acme.Helpers
 {
     /// <summary>
-    /// Click listening over NGUI's UIEventListener. A new listener replaces the earlier one.
+    /// Click listening over NGUI's UIEventListener, also as GameObject extensions. A new listener
+    /// replaces the earlier one.
     /// </summary>
     public static class UIEventListenerHelper
     {
-        public static void ListenClick(GameObject go, Action onClick)
+        public static void ListenClick(this GameObject go, Action onClick)
         {
             UIEventListener.Get(go).onClick = _ => onClick();
         }
 
-        public static void ListenClick<T>(GameObject go, Action<T> onClick, T arg)
+        public static void ListenClick<T>(this GameObject go, Action<T> onClick, T arg)
         {
             UIEventListener.Get(go).onClick = _ => onClick(arg);
         }
@@ -22,7 +23,7 @@ namespace Extra.Acme.Helpers
         /// <summary>
         /// Safe to call twice or on an object that was never listened.
         /// </summary>
-        public static void UnlistenClick(GameObject go)
+        public static void UnlistenClick(this GameObject go)
         {
             var listener = go.GetComponent<UIEventListener>();
             if (listener != null)
