@@ -169,6 +169,8 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Data[key] = value;
         public static void SetString(string key, string value) => Data[key] = value ?? "";
 
+        public static void DeleteKey(string key) => Data.Remove(key);
+
         public static void DeleteAll()
         {
             Data.Clear();
