@@ -41,8 +41,8 @@ namespace Plugins.Extensions.Zenject.Source.Install
 
         public DiContainer Container { get; private set; }
 
-        // Builds the container and starts the scene. Call it while the scene's other root objects are still
-        // inactive, and activate them afterwards, so their MonoBehaviours are injected before Awake/OnEnable.
+        // Builds the container and starts the scene. Call it before the scene's Awake/OnEnable run (before the
+        // first frame, or while its root objects are inactive), so its MonoBehaviours are injected first.
         public void Run()
         {
             Container = new DiContainer { Scene = () => FindObjectsOfType<MonoBehaviour>(true) };
