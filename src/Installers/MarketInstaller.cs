@@ -19,6 +19,7 @@ namespace Installers
             // in turn wraps the mock service.
             Container.Bind<IDataService>().To<MockDataService>().WhenInjectedInto<EncryptedSimple>();
             Container.Bind<IDataService>().To<EncryptedSimple>().WhenInjectedInto<MerchantInventory>();
+            Container.Bind<IDataService>().To<MockDataService>();
 
             // Single shared instances, reachable by their own type and by every interface they
             // implement.

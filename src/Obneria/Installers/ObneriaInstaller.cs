@@ -180,6 +180,7 @@ namespace Obneria.Installers
                 .AsSingle();
 
             Container.BindInterfacesAndSelfTo<Acme.LocalNotification.LocalNotificationsManager>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Acme.Localization.Controllers.LocalizationManager>().AsSingle();
 
 
             Container.BindInterfacesAndSelfTo<HelpUx>().AsSingle();
