@@ -73,7 +73,7 @@ namespace Acme.DataService
 
         public void SetObject(string key, object value)
         {
-            SetString(key, JsonUtility.ToJson(value));
+            SetString(key, JsonUtility.ToJson(value, true));
         }
 
         /// <summary>

@@ -4,8 +4,9 @@ using UnityEngine;
 namespace Acme.DataService
 {
     /// <summary>
-    /// Local store in place of the cloud one: values live in PlayerPrefs, so they are kept across
-    /// runs, and every instance sees the same data.
+    /// Local store in place of the cloud one: values live in PlayerPrefs, so every instance sees
+    /// the same data. Each change is written to disk at once, because QuestManager and
+    /// LevelsController never call Save.
     /// </summary>
     public class MockDataService : IDataService
     {
@@ -17,6 +18,7 @@ namespace Acme.DataService
         public void Delete(string key)
         {
             PlayerPrefs.DeleteKey(key);
+            Save();
         }
 
         public void Save()
@@ -32,6 +34,7 @@ namespace Acme.DataService
         public void SetString(string key, string value)
         {
             PlayerPrefs.SetString(key, value);
+            Save();
         }
 
         public int GetInt(string key)
@@ -42,11 +45,12 @@ namespace Acme.DataService
         public void SetInt(string key, int value)
         {
             PlayerPrefs.SetInt(key, value);
+            Save();
         }
 
         public void SetBool(string key, bool value)
         {
-            PlayerPrefs.SetInt(key, value ? 1 : 0);
+            SetInt(key, value ? 1 : 0);
         }
 
         public T GetObject<T>(string key)
@@ -56,7 +60,7 @@ namespace Acme.DataService
 
         public void SetObject(string key, object value)
         {
-            SetString(key, JsonUtility.ToJson(value));
+            SetString(key, JsonUtility.ToJson(value, true));
         }
     }
 }
