@@ -143,7 +143,7 @@ namespace UnityEngine
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (r.type != null && go._components.Find(c => r.type.IsInstanceOfType(c)) == null) NewComponent(go, Serializer.Concrete(r.type), load, depth, path);
             var comp = type == typeof(Transform) ? go.transform : Attach(go, (Component)Serializer.Create(type));
-            Serializer.Fill(comp, load, depth, path);
+            Serializer.Fill(comp, load, depth, path, go);
             if (load && comp is MonoBehaviour m) m._deferred = true;
             else HierarchyChanged(go);
             return comp;

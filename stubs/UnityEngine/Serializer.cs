@@ -75,7 +75,7 @@ namespace UnityEngine
 
         // What the serializer gives fields that scene data does not set: instances for [Serializable] classes, empty arrays and
         // lists, "" for strings and, when loading, blank placeholders for references to objects.
-        internal static void Fill(object o, bool placeholders, int depth, List<Type> path)
+        internal static void Fill(object o, bool placeholders, int depth, List<Type> path, GameObject owner = null)
         {
             foreach (var f in Fields(o.GetType(), false))
             {
@@ -88,15 +88,16 @@ namespace UnityEngine
                     else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
                     else if (IsList(t)) v = Activator.CreateInstance(t);
                     else if (Composite(t)) v = Create(t);
-                    else if (placeholders && typeof(Object).IsAssignableFrom(t)) v = Placeholder(t, f.Name, depth + 1, path);
+                    else if (placeholders && typeof(Object).IsAssignableFrom(t)) v = Placeholder(t, f.Name, depth + 1, path, owner);
                     f.SetValue(o, v);
                 }
-                if (v != null && !t.IsValueType && Composite(t) && depth < MaxDepth) Fill(v, placeholders, depth + 1, path);
+                if (v != null && !t.IsValueType && Composite(t) && depth < MaxDepth) Fill(v, placeholders, depth + 1, path, owner);
             }
             if (o is ISerializationCallbackReceiver r) r.OnAfterDeserialize();
         }
 
-        internal static Object Placeholder(Type t, string name, int depth, List<Type> path)
+        // A part of an object being loaded (owner) is a blank child of it; anything else is a blank asset.
+        internal static Object Placeholder(Type t, string name, int depth, List<Type> path, GameObject owner = null)
         {
             t = Concrete(t);
             path = path ?? new List<Type>();
@@ -105,10 +106,15 @@ namespace UnityEngine
             try
             {
                 if (typeof(ScriptableObject).IsAssignableFrom(t)) return LoadAsset(t, depth, path);
-                if (t == typeof(GameObject)) return EngineHost.Prefab(name);
-                if (typeof(Component).IsAssignableFrom(t))
+                if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
                 {
                     var go = EngineHost.Prefab(name);
+                    if (owner != null)
+                    {
+                        go._asset = owner._asset;
+                        go.transform.SetParent(owner.transform, false);
+                    }
+                    if (t == typeof(GameObject)) return go;
                     return t == typeof(Transform) ? go.transform : EngineHost.NewComponent(go, t, true, depth, path);
                 }
                 var o = (Object)Create(t);
