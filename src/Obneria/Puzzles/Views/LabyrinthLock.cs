@@ -12,7 +12,7 @@ namespace Obneria.Puzzles.Views
     public class LabyrinthLock : Prefab
     {
         [SerializeField] private GameObject _background;
-        [SerializeField]private Widgets.More.Ball _ball;
+        [SerializeField]private global::Widgets.More.Ball _ball;
 
         private GameObject _basis;
         private string _nameLabyrith;

@@ -8,7 +8,7 @@ using UnityEngine;
 using Extra.Acme.Gui.Interfaces;
 using  Obneria.Gameplay;
 using Obneria.Gameplay.Levels;
-using Obneria.Signals.QuestSignal;
+using static Obneria.Signals.QuestSignal;
 using Obneria.Ux.Map.DailyPresents;
 using Acme.Merchant;
 using Extra.Acme.Gui.Controllers;

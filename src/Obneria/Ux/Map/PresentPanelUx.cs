@@ -1,6 +1,6 @@
 using Extra.Acme.Gui.Interfaces;
 using Plugins.Extensions.Zenject.Source.Usage;
-using Obneria.Signals.QuestSignal;
+using static Obneria.Signals.QuestSignal;
 using Obneria.Ui.Map.Present;
 using Obneria.Ux.Map.DailyPresents;
 using Extra.Acme.Gui.Controllers;
