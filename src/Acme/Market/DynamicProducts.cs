@@ -1,0 +1,7 @@
+// Stand-in for the app-store billing's product catalogue: only bound, empty.
+namespace Acme.Market
+{
+    public class DynamicProducts
+    {
+    }
+}
