@@ -1,4 +1,4 @@
-// Stand-in for NGUI (Scripts/Internal): UIWidget's size and colour and the per-object UIEventListener. Nothing is drawn.
+// Stand-in for NGUI (Scripts/Internal): UIWidget's size, colour and depth and the per-object UIEventListener. Nothing is drawn.
 using UnityEngine;
 
 namespace Plugins.Extensions.NGUI.Scripts.Internal
@@ -22,6 +22,9 @@ namespace Plugins.Extensions.NGUI.Scripts.Internal
 		public int width { get; set; } = 100;
 
 		public int height { get; set; } = 100;
+
+		// Draw order inside the panel: a higher depth draws on top.
+		public int depth { get; set; }
 
 		public float aspectRatio
 		{
