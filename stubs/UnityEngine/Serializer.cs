@@ -253,6 +253,16 @@ namespace UnityEngine
             return (T)Read(node, typeof(T), 0);
         }
 
+        // The host fills an asset from its data file.
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            int i = 0;
+            var node = Parse(json, ref i) as Dictionary<string, object> ?? throw new ArgumentException("JSON must represent an object type.");
+            foreach (var f in Serializer.Fields(objectToOverwrite.GetType(), false))
+                if (node.TryGetValue(f.Name, out var x)) f.SetValue(objectToOverwrite, Read(x, f.FieldType, 1));
+            (objectToOverwrite as ISerializationCallbackReceiver)?.OnAfterDeserialize();
+        }
+
         static void Write(StringBuilder sb, object v, Type t, bool pretty, int depth)
         {
             string nl = pretty ? "\n" + new string(' ', 4 * depth) : "", inner = pretty ? "\n" + new string(' ', 4 * depth + 4) : "";
