@@ -67,6 +67,7 @@ namespace Obneria.Gameplay {
 
     private Signals.QuestSignal.LevelStart _levelStart;
     private Signals.QuestSignal.LevelEnd _levelEnd;
+    [Inject] private Extra.Cola.Signals.Signals.OnLocationSwapBegin _locationSwapBegin;
     
     private PaidAdvertise _advertiseController;
     
@@ -208,6 +209,7 @@ namespace Obneria.Gameplay {
 
     private void DestroyCurrentLevel() {
       _levelEnd.Fire();
+      _locationSwapBegin.Fire();
       if (CurrentRoom != null) {
         Destroy(CurrentRoom.gameObject);
       }

@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Obneria.Ui
 {
     /// <summary>
-    /// Main menu window with play, levels and map buttons; it can also launch the first level by
+    /// Main menu window with play, levels, map and options buttons; it can also launch the first level by
     /// itself once a start callback is given.
     /// </summary>
     public sealed class Menu : Prefab
@@ -19,6 +19,9 @@ namespace Obneria.Ui
 
         [SerializeField]
         private Components.Button _map;
+
+        [SerializeField]
+        private Components.Button _options;
         
         [SerializeField] private UILabel _textStartGame;
         
@@ -26,8 +29,9 @@ namespace Obneria.Ui
 
         private int _time;
         
-        public void Listen(Action onPlay,Action onLevels,Action onMap, Action startFirstLevel)
+        public void Listen(Action onPlay,Action onLevels,Action onMap, Action startFirstLevel, Action onOptions)
         {
+            _options.Listen(onOptions);
             _startFirstLevel = startFirstLevel;
             _play.Listen(onPlay);
             _levels.Listen(onLevels);
@@ -39,6 +43,7 @@ namespace Obneria.Ui
             _play.Unlisten();
             _levels.Unlisten();
             _map.Unlisten();
+            _options.Unlisten();
         }
 
         public void ChangeTextStartGame(string text)

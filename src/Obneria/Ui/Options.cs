@@ -23,12 +23,10 @@ namespace Obneria.Ui
             _music.SetState(music);
         }
         
-        /// <summary>
-        /// Only the back button gets a handler; onMusic and onSound are not attached to the toggles
-        /// here.
-        /// </summary>
         public void Listen(Func<bool> onMusic,Func<bool> onSound,Action onBack)
         {
+            _music.Listen(state => onMusic());
+            _sound.Listen(state => onSound());
             _back.Listen(onBack);
         }
 

@@ -43,6 +43,7 @@ namespace Obneria.Ux
             public readonly OpenSignal<Game> Game;
             public readonly OpenSignal<global::Obneria.Ux.Map.MapUx> Map;
             public readonly OpenSignal<Levels> Levels;
+            public readonly OpenSignal<Options> Options;
 
             [Inject]
             public Transitions(WindowManager window)
@@ -50,6 +51,7 @@ namespace Obneria.Ux
                 Game = window.Window<Game>();
                 Map = window.Window<global::Obneria.Ux.Map.MapUx>();
                 Levels = window.Window<Levels>();
+                Options = window.Window<Options>();
             }
         }
 
@@ -86,7 +88,7 @@ namespace Obneria.Ux
             // the menu forwards straight to the map.
             if(_levelsController.GetLevelState(0)== LevelStates.ReadyToPlay)
             {
-                _view.Listen(OnStartGame, OnLevels,_transitions.Map.Fire,OnStartGame);
+                _view.Listen(OnStartGame, OnLevels,_transitions.Map.Fire,OnStartGame,_transitions.Options.Fire);
             }else
             {
                 _transitions.Map.Fire();
