@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
+using System.Linq;
+using Obneria.Gameplay;
+using Obneria.Settings;
+using Play;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -9,11 +14,14 @@ using Xunit;
 namespace Obneria.Tests
 {
     /// <summary>
-    /// Each test starts a new scene with its own save folder; serialized fields are reached the way
-    /// a prefab assigns them.
+    /// Each test starts a new scene with its own save folder. The game boots through the start
+    /// example's host; what only a prefab holds is built the way the engine loads it.
     /// </summary>
     public abstract class Scene : IDisposable
     {
+        protected Host Game;
+        protected readonly List<string> Windows = new List<string>();
+
         protected Scene()
         {
             var dir = Path.Combine(Path.GetTempPath(), "obneria-tests", Guid.NewGuid().ToString("N"));
@@ -23,27 +31,71 @@ namespace Obneria.Tests
             EngineHost.Reset();
         }
 
-        public virtual void Dispose() => EngineHost.Reset();
-
-        public static T Get<T>(object target, string field) => (T)Find(target.GetType(), field).GetValue(target);
-
-        public static void Set(object target, string field, object value) => Find(target.GetType(), field).SetValue(target, value);
-
-        static FieldInfo Find(Type type, string field)
+        public virtual void Dispose()
         {
-            for (var t = type; t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) return f;
-            }
-            throw new MissingFieldException(type.Name, field);
+            Game?.Context.Dispose();
+            EngineHost.Reset();
         }
+
+        /// <summary>Boots the game; setup may change the scene and its data first.</summary>
+        protected Host Boot(Action<Host> setup = null)
+        {
+            Game = new Host();
+            Game.WindowOpened += Windows.Add;
+            setup?.Invoke(Game);
+            return Game.Run();
+        }
+
+        /// <summary>A restart: the engine saves PlayerPrefs on quit, then the game boots again.</summary>
+        protected Host Restart(Action<Host> setup = null)
+        {
+            Game.Context.Dispose();
+            PlayerPrefs.Save();
+            Windows.Clear();
+            return Boot(setup);
+        }
+
+        protected T Resolve<T>() => Game.Container.Resolve<T>();
+
+        protected void Click(string name) => Assert.True(Game.Click(name), "no active object named " + name);
+
+        /// <summary>The view prefab of a window, as ObneriaSettings references it.</summary>
+        protected T View<T>(Func<Windows, T> window) => window(Host.Field<Windows>(Game.Settings, "_windows"));
+
+        /// <summary>A room prefab appended to RoomsData; returns its index.</summary>
+        protected int AddRoom(RoomScene room)
+        {
+            var data = Host.Field<RoomsData>(Game.Settings, "_roomsData");
+            var levels = Host.Field<RoomScene[]>(data, "_levels").Append(room).ToArray();
+            Host.SetField(data, "_levels", levels);
+            return data.GetLastLevel();
+        }
+
+        /// <summary>A part of a prefab: a child object with a component loaded as the serializer loads it.</summary>
+        protected static T Part<T>(Component owner, string name) where T : Component
+        {
+            var go = EngineHost.Prefab(name);
+            go.transform.SetParent(owner.transform, false);
+            return EngineHost.Load<T>(go);
+        }
+
+        /// <summary>Fills an array field of a prefab with named child objects.</summary>
+        protected static GameObject[] Parts(Component owner, string field, params string[] names)
+        {
+            var parts = names.Select(n => Part<Transform>(owner, n).gameObject).ToArray();
+            Host.SetField(owner, field, parts);
+            return parts;
+        }
+
+        public static T Get<T>(object target, string field) => Host.Field<T>(target, field);
+
+        public static void Set(object target, string field, object value) => Host.SetField(target, field, value);
 
         /// <summary>Counts the invocations of a serialized UnityEvent.</summary>
         public static Func<int> Count(object target, string field)
         {
             var n = 0;
-            Get<UnityEngine.Events.UnityEvent>(target, field).AddListener(() => n++);
+            Get<UnityEvent>(target, field).AddListener(() => n++);
             return () => n;
         }
     }
