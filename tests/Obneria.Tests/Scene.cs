@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Acme.Advertising;
+using Acme.Advertising.Enums;
+using Acme.Market;
 using Obneria.Gameplay;
 using Obneria.Settings;
 using Play;
@@ -28,6 +31,8 @@ namespace Obneria.Tests
             Directory.CreateDirectory(dir);
             Environment.SetEnvironmentVariable("OBNERIA_SAVE_DIR", dir);
             UnityEngine.Random.InitState(1);
+            foreach (Advertise placement in Enum.GetValues(typeof(Advertise))) PaidAdvertise.SetOutcome(placement, null);
+            MarketController.SetPaid(0);
             EngineHost.Reset();
         }
 
