@@ -75,7 +75,6 @@ namespace Obneria.Puzzles.Controllers
             if (_lock != null && _lock.CheckPassword(text.ToString()))
             {
                 D.Log("Open");
-                _lock.Unlock();
                 // _isWin blocks further presses once solved, until ResetPuzzle clears it.
                 _isWin = true;
                 _view.ShowLights(_onBack.Fire);

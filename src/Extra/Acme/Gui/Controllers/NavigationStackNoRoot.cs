@@ -55,7 +55,7 @@ namespace Extra.Acme.Gui.Controllers
         /// The screen below stops listening but stays visible. A popup opened again over itself is
         /// listened again, not pushed twice.
         /// </summary>
-        public void OpenPopUp(IUx ux, Action beforeShow)
+        public void OpenPopUp(IUx ux, Action beforeListen)
         {
             var top = Top;
             if (top != null && top.Ux == ux)
@@ -63,9 +63,9 @@ namespace Extra.Acme.Gui.Controllers
             var entry = Push(ux, true);
             if (top != null)
                 Unlisten(top);
-            if (beforeShow != null)
-                beforeShow();
             ux.Show();
+            if (beforeListen != null)
+                beforeListen();
             Listen(entry);
         }
 

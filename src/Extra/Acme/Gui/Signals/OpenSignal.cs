@@ -26,7 +26,7 @@ namespace Extra.Acme.Gui.Signals
     }
 
     /// <summary>
-    /// Opens T with an argument; T.Open(arg) runs before T is shown and listened.
+    /// Opens T with an argument; T.Open(arg) runs once T is shown (views find their parts), before it is listened.
     /// </summary>
     public class OpenSignal<T, TArg> where T : IUx, IOpen<TArg>
     {
