@@ -69,7 +69,8 @@ namespace UnityEngine
             if (!t.IsAbstract && !t.IsInterface) return t;
             if (_concrete.TryGetValue(t, out var c)) return c;
             c = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(x => x != null).ToArray(); } })
-                .Where(x => !x.IsAbstract && !x.IsGenericTypeDefinition && t.IsAssignableFrom(x)).OrderBy(x => x.FullName, StringComparer.Ordinal).FirstOrDefault();
+                .Where(x => !x.IsAbstract && !x.IsGenericTypeDefinition && t.IsAssignableFrom(x))
+                .OrderBy(x => Fields(x, false).Length).ThenBy(x => x.FullName, StringComparer.Ordinal).FirstOrDefault(); // the plainest subclass
             return _concrete[t] = c;
         }
 
