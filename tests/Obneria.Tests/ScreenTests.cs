@@ -21,44 +21,13 @@ namespace Obneria.Tests
     {
         int _starts, _ends;
 
-        /// <summary>A new player in room 0 after the menu's auto-start; the game view's hand has its animations.</summary>
+        /// <summary>A new player in room 0 after the menu's auto-start.</summary>
         void Start(Action<Host> setup = null)
         {
-            Boot(game =>
-            {
-                Prefabs();
-                setup?.Invoke(game);
-            });
+            Boot(setup);
             Resolve<QuestSignal.LevelStart>().Listen(() => _starts++);
             Resolve<QuestSignal.LevelEnd>().Listen(() => _ends++);
             Game.Frames(2);
-        }
-
-        /// <summary>Prefab content the screens read: the hand's animations, the map's buttons and one drawing of four slots on a route.</summary>
-        void Prefabs()
-        {
-            var hand = Get<HandController>(View(w => w.Game), "_hand");
-            Set(hand, "_controllers", Enumerable.Range(0, 11).Select(i => new RuntimeAnimatorController()).ToArray());
-            EngineHost.Load<Animator>(hand.gameObject);
-            var ui = View(w => w.MapUi);
-            Many<PushButton>(ui, "_present", 2);
-            Many<PushButton>(ui, "_achiv", 2);
-            Many<PushButton>(ui, "_startLevelButtons", 3);
-            var map = EngineHost.Load<MapDrawing>(EngineHost.Prefab("Map0"));
-            EngineHost.Load<UIPanel>(map.gameObject);
-            EngineHost.Load<UIScrollView>(map.gameObject);
-            foreach (var slot in Many<WarShadowButton>(map, "_warShadow", 4)) EngineHost.Load<UISprite>(slot.gameObject);
-            EngineHost.Load<UICenterOnChild>(Get<WarShadowButton[]>(map, "_warShadow")[0].gameObject);
-            Parts(map, "_locksForPaywall", "lock0");
-            Set(Get<AStar>(map, "_astar"), "_rows", new[] { new MapRoute { Levels = new[] { 0, 1, 2, 3 } } });
-            Set(ui, "_maps", new[] { map });
-        }
-
-        static T[] Many<T>(Component owner, string field, int n) where T : Component
-        {
-            var parts = Enumerable.Range(0, n).Select(i => Part<T>(owner, field + i)).ToArray();
-            Set(owner, field, parts);
-            return parts;
         }
 
         /// <summary>Another room, loaded while the game screen is open.</summary>
@@ -92,7 +61,7 @@ namespace Obneria.Tests
 
             Enter(0).EndLevel();
             Game.Frames(40);
-            Restart(game => Prefabs());
+            Restart();
             Game.Frames(3);
             Assert.Equal(new[] { "MapUi" }, Windows);
             Assert.Equal(2, PlayerPrefs.GetInt("CountOfGames"));
@@ -274,7 +243,7 @@ namespace Obneria.Tests
             Click("_back");
             Assert.Equal("Menu", Windows.Last());
 
-            Restart(game => Prefabs());
+            Restart();
             Game.Frames(3);
             Assert.False(Music.isPlaying);
             Click("_pause");
