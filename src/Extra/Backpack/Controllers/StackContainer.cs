@@ -184,7 +184,7 @@ namespace Extra.Backpack.Controllers
             for (int i = 0, n = Container.Length; i < n; i++)
             {
                 if (!Container.Cells[i].IsEmpty())
-                    Container.Cells[i].Remove(1);
+                    Container.Cells[i].Remove(Container.Cells[i].Quantity);
 
                 Deselect();
             }

@@ -52,7 +52,7 @@ namespace Extra.Cola.Components
         {
             // 1 means picked up, although the setter also hides the object for any value other
             // than 0.
-            get { return _pickedUp ? 0 : 1; }
+            get { return _pickedUp ? 1 : 0; }
             set
             {
                 _pickedUp = value == 1;
