@@ -44,11 +44,10 @@ namespace Obneria.Puzzles.Controllers
         public override void Listen()
         {
             if (_lock == null) _getLock.Fire(this);
-            // Handlers are attached before the reset, and ball points are set after it, so the
-            // ball starts from the reset layout.
+            // The ball points of this basis are set before the reset puts the ball on its start.
             _view.Listen(OnBack, Win);
-            ResetPuzzle();
             _view.SetPointsForBall();
+            ResetPuzzle();
         }
 
         /// <summary>

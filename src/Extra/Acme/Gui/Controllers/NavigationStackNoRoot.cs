@@ -53,9 +53,10 @@ namespace Extra.Acme.Gui.Controllers
 
         /// <summary>
         /// The screen below stops listening but stays visible. A popup opened again over itself is
-        /// listened again, not pushed twice.
+        /// listened again, not pushed twice. The argument is handed over once the view is shown
+        /// (views look up their parts in Open), before Listen.
         /// </summary>
-        public void OpenPopUp(IUx ux, Action beforeShow)
+        public void OpenPopUp(IUx ux, Action beforeListen)
         {
             var top = Top;
             if (top != null && top.Ux == ux)
@@ -63,9 +64,9 @@ namespace Extra.Acme.Gui.Controllers
             var entry = Push(ux, true);
             if (top != null)
                 Unlisten(top);
-            if (beforeShow != null)
-                beforeShow();
             ux.Show();
+            if (beforeListen != null)
+                beforeListen();
             Listen(entry);
         }
 
