@@ -53,7 +53,8 @@ namespace Extra.Acme.Gui.Controllers
 
         /// <summary>
         /// The screen below stops listening but stays visible. A popup opened again over itself is
-        /// listened again, not pushed twice.
+        /// listened again, not pushed twice. The argument is handed over once the view is shown
+        /// (views look up their parts in Open), before Listen.
         /// </summary>
         public void OpenPopUp(IUx ux, Action beforeListen)
         {
