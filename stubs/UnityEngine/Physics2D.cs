@@ -38,8 +38,10 @@ namespace UnityEngine
     {
         internal abstract Vector2[] Corners();
 
+        // A disabled collider, or one on an inactive object, is not in the physics world.
         public bool OverlapPoint(Vector2 point)
         {
+            if (!enabled || !gameObject.activeInHierarchy) return false;
             var c = Corners();
             var turn = Cross(c[1] - c[0], c[2] - c[0]);
             for (var i = 0; i < c.Length; i++)

@@ -1,25 +1,284 @@
+using System;
+using System.Linq;
+using Obneria.Gameplay;
+using Obneria.Gameplay.Widgets;
 using Obneria.Puzzles.InternalPuzzles;
+using Play;
 using UnityEngine;
+using UnityEngine.Events;
 using Xunit;
 
 namespace Obneria.Tests
 {
     public class InRoomPuzzleTests : Scene
     {
+        /// <summary>Boots with a room holding the puzzle T (build adds the rest of the prefab), enters it; returns the live puzzle.</summary>
+        T Play<T>(Action<T, RoomScene> build = null) where T : Component
+        {
+            var index = 0;
+            Boot(game =>
+            {
+                var room = Host.Room("PuzzleRoom");
+                var part = Part<T>(room, typeof(T).Name);
+                build?.Invoke(part, room);
+                index = AddRoom(room);
+            });
+            Game.Frames(3);
+            Game.Rooms.LoadLevel(index);
+            Game.Frames(1);
+            return Live<T>(typeof(T).Name);
+        }
+
+        T Live<T>(string name) => Game.Rooms.CurrentRoom.GetComponentsInChildren<T>(true).First(c => ((Component)(object)c).name == name);
+
+        static T At<T>(Component owner, string name, float x, float y) where T : Component
+        {
+            var part = Part<T>(owner, name);
+            part.transform.localPosition = new Vector3(x, y);
+            return part;
+        }
+
+        static T[] Many<T>(Component owner, string field, params string[] names) where T : Component
+        {
+            var parts = names.Select(n => Part<T>(owner, n)).ToArray();
+            Set(owner, field, parts);
+            return parts;
+        }
+
+        void Seconds(float s) => Game.Frames((int)(s * 60) + 2);
+
+        void Tap(float x, float y)
+        {
+            var screen = (Vector2)Camera.main.WorldToScreenPoint(new Vector3(x, y));
+            EngineHost.PointerDown(screen);
+            Game.Frames(1);
+            EngineHost.PointerUp(screen);
+            Game.Frames(1);
+        }
+
+        void Tilt(float x, int frames)
+        {
+            Input.acceleration = new Vector3(x, 0, 0);
+            Game.Frames(frames);
+        }
+
+        /// <summary>A room object tapped through the game's interactables; its event is wired once the room is loaded.</summary>
+        void OnTap(string button, UnityAction call) => Get<UnityEvent>(Live<QuestButton>(button), "_event").AddListener(call);
+
+        void Tap(Component target) => Tap(target.transform.position.x, target.transform.position.y);
+
+        [Fact]
+        public void TiltLowersTheObjectOnlyOnSwingsFromSideToSide()
+        {
+            var puzzle = Play<AccelerometerPuzzle>((p, room) => p.transform.localPosition = new Vector3(0, -14));
+            var down = Count(puzzle, "_onDown");
+            Tilt(0.9f, 60);
+            Tilt(0, 10);
+            Tilt(0.9f, 60);
+            Assert.Equal(-14.75f, puzzle.transform.position.y, 3);
+            Assert.Equal(16f, puzzle.transform.eulerAngles.z, 1);
+
+            Tilt(-0.5f, 60);
+            Assert.Equal(-14.75f, puzzle.transform.position.y, 3);
+            Tilt(-0.9f, 60);
+            Assert.Equal(0, down());
+            Tilt(0.9f, 60);
+            Assert.Equal(-16.25f, puzzle.transform.position.y, 3);
+            Assert.True(down() > 0);
+        }
+
+        [Fact]
+        public void SwingGrowsWithAlternatingTiltsUntilItWins()
+        {
+            var puzzle = Play<AccelerometerPuzzle2>((p, room) =>
+            {
+                Set(p, "_steps", 2);
+                Set(p, "_beginAngleForTilt", 10f);
+                Set(p, "_endAngleForTilt", 30f);
+                Set(p, "_duration", 0.2f);
+                Set(p, "_needTilt", 0.5f);
+            });
+            var won = Count(puzzle, "_onWin");
+            Tilt(0.9f, 30);
+            Tilt(-0.9f, 30);
+            Assert.Equal(0, won());
+
+            puzzle.StartPuzzle();
+            Tilt(0.9f, 60);
+            Assert.Equal(0, won());
+            Tilt(-0.9f, 60);
+            Assert.Equal(1, won());
+        }
+
         [Fact]
         public void BottleFillsAndFiresItsEndOnce()
         {
-            var bottle = EngineHost.Load<BottleWithWater>(new GameObject("Bottle"));
+            var bottle = Play<BottleWithWater>();
             var ended = Count(bottle, "_end");
-            EngineHost.Frames(30);
+            Game.Frames(30);
             Assert.Equal(0, ended());
 
             bottle.WaterUp();
-            EngineHost.Frames(60);
+            Seconds(1);
             Assert.Equal(0, ended());
-            EngineHost.Frames(120);
+            Seconds(2);
             Assert.Equal(1, ended());
             Assert.True(Get<GameObject>(bottle, "_water").transform.localScale.y >= 2f);
+            Assert.True(Get<GameObject>(bottle, "_bung").transform.localPosition.y > 2.5f);
+        }
+
+        [Fact]
+        public void ArrowBoxesOpenInOrderAndCloseAgainAfterAWrongOne()
+        {
+            var puzzle = Play<BoxesWithArrow>((p, room) =>
+            {
+                Set(p, "_correctSequence", new[] { 0, 2, 1 });
+                Set(p, "_closed", new[] { -1.5f, 0, 1.5f }.Select((x, i) => At<QuestButton>(room, "box" + i, x, 2).gameObject).ToArray());
+                Parts(p, "_opened", "open0", "open1", "open2");
+            });
+            var boxes = Enumerable.Range(0, 3).Select(i => Live<BoxCollider2D>("box" + i)).ToArray();
+            for (var i = 0; i < 3; i++)
+            {
+                var box = i;
+                OnTap("box" + i, () => puzzle.OpenBox(box));
+            }
+            var won = Count(puzzle, "_onWin");
+            var error = Count(puzzle, "_error");
+            Assert.Equal(new[] { true, false, false }, boxes.Select(b => b.enabled));
+            Tap(boxes[1]);
+            Seconds(1);
+            Assert.Equal(0, error());
+
+            Tap(boxes[0]);
+            Tap(boxes[1]);
+            Tap(boxes[2]);
+            Seconds(1);
+            Assert.Equal(1, error());
+            Assert.Equal(new[] { true, false, false }, boxes.Select(b => b.enabled));
+
+            foreach (var i in new[] { 0, 2, 1 }) Tap(boxes[i]);
+            Assert.Equal(1, won());
+            Assert.Equal(1, error());
+        }
+
+        [Fact]
+        public void BubblesOfTheDarkLampsColourCountDownAndAWrongOneStartsOver()
+        {
+            var puzzle = Play<Bubbles>((p, room) =>
+            {
+                Set(p, "_bubblesPrefab", Enumerable.Range(0, 4).Select(i =>
+                {
+                    var bubble = EngineHost.Prefab("Bubble" + i);
+                    EngineHost.Load<BoxCollider2D>(bubble).size = new Vector2(0.4f, 0.4f);
+                    return EngineHost.Load<Bubble>(bubble);
+                }).ToArray());
+                Set(p, "_numbersPrefab", new[] { "1", "2", "3" }.Select(EngineHost.Prefab).ToArray());
+                Many<Transform>(p, "_targetsForNumber", "count0", "count1", "count2", "count3");
+                Parts(p, "_lamps", "lamp0", "lamp1", "lamp2", "lamp3");
+            });
+            var won = Count(puzzle, "_onWin");
+            int Shown(int colour) => Enumerable.Range(0, 3).Where(j => Live<Transform>("count" + colour).GetChild(j).gameObject.activeSelf).Sum(j => j + 1);
+            void Pop(int colour)
+            {
+                var bubbles = puzzle.GetComponentsInChildren<Bubble>();
+                Tap(bubbles.First(b => b.Color == colour && bubbles.All(o => o == b || !o.GetComponent<Collider2D>().OverlapPoint(b.transform.position))));
+            }
+            void Phase(int lamp)
+            {
+                for (var i = 0; i < 300 && Live<Transform>("lamp" + lamp).gameObject.activeSelf; i++) Game.Frames(1);
+            }
+            Assert.Equal(new[] { 2, 3, 1, 1 }, Enumerable.Range(0, 4).Select(Shown));
+
+            Phase(0);
+            Pop(0);
+            Assert.Equal(1, Shown(0));
+            Pop(1);
+            Assert.Equal(2, Shown(0));
+            Pop(0);
+            Pop(0);
+            Phase(1);
+            Pop(1);
+            Pop(1);
+            Pop(1);
+            Phase(2);
+            Pop(2);
+            Assert.Equal(0, won());
+            Phase(3);
+            Pop(3);
+            Assert.Equal(1, won());
+            Assert.Equal(new[] { 0, 0, 0, 0 }, Enumerable.Range(0, 4).Select(Shown));
+        }
+
+        [Fact]
+        public void ChainsDropTogetherAndWorkTheLevers()
+        {
+            var levers = Play<Obneria.Components.Levers>((p, room) =>
+            {
+                Set(p, "_correctSequence", new[] { true, false, true });
+                var chains = Part<Chains>(room, "Chains");
+                Set(chains, "_chains", Enumerable.Range(0, 3).Select(i =>
+                {
+                    var chain = At<Chain>(room, "chain" + i, i * 1.5f - 1.5f, 2);
+                    EngineHost.Load<BoxCollider2D>(chain.gameObject);
+                    Set(chain, "_target", At<Transform>(room, "down" + i, i * 1.5f - 1.5f, -2));
+                    return chain;
+                }).ToArray());
+                Set(chains, "_dependency", new[] { new[] { 1 }, new int[0], new int[0] }.Select(d => new Chains.DependencyChain { Dependencies = d }).ToArray());
+                Parts(chains, "_fires", "fire0", "fire1", "fire2");
+            });
+            var chains = Enumerable.Range(0, 3).Select(i => Live<Chain>("chain" + i)).ToArray();
+            for (var i = 0; i < 3; i++)
+            {
+                var lever = i;
+                Get<UnityEvent>(chains[i], "_additionalPressEvent").AddListener(() => levers.SetLeverPress(lever));
+                Get<UnityEvent>(chains[i], "_additionalUnPressEvent").AddListener(() => levers.SetLeverUnPress(lever));
+            }
+            var won = Count(Live<Chains>("Chains"), "_onWin");
+            var correct = Count(levers, "_correctEvent");
+            bool[] Fires() => Enumerable.Range(0, 3).Select(i => Live<Transform>("fire" + i).gameObject.activeSelf).ToArray();
+
+            Tap(chains[1]);
+            Seconds(0.5f);
+            Assert.Equal(-2, chains[1].transform.position.y, 3);
+            Assert.Equal(new[] { true, false, true }, Fires());
+            Tap(chains[0]);
+            Tap(chains[0]);
+            Seconds(0.5f);
+            Assert.Equal(new[] { true, false }, chains.Take(2).Select(c => c.Dropped));
+            Assert.Equal(new[] { false, true, true }, Fires());
+            Assert.Equal(0, correct());
+
+            Tap(chains[2]);
+            Seconds(0.5f);
+            Assert.Equal(1, correct());
+            Assert.Equal(0, won());
+            Tap(chains[1]);
+            Seconds(0.5f);
+            Assert.Equal(1, won());
+            Assert.Equal(1, correct());
+            Assert.All(chains, c => Assert.False(c.GetComponent<BoxCollider2D>().enabled));
+        }
+
+        [Fact]
+        public void ClockWinsOnTheRightHourAndIgnoresTapsWhileTurning()
+        {
+            var clock = Play<Clock>((p, room) =>
+            {
+                Set(p, "_angleWin", new[] { 90 });
+                At<QuestButton>(room, "dial", 0, 2);
+            });
+            OnTap("dial", clock.Rotate);
+            var won = Count(clock, "_win");
+            Tap(0, 2);
+            Tap(0, 2);
+            Seconds(0.5f);
+            Assert.Equal(330, clock.transform.eulerAngles.z, 1);
+            Tap(0, 2);
+            Seconds(0.5f);
+            Assert.Equal(0, won());
+            Tap(0, 2);
+            Seconds(0.5f);
+            Assert.Equal(1, won());
         }
     }
 }

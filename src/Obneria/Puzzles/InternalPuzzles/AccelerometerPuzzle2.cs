@@ -58,7 +58,7 @@ namespace Obneria.Puzzles.InternalPuzzles
                 if (_angle >= _needTilt ||
                    _angle <= -_needTilt)
                 {
-                    _side = _angle < 0 ? 2 : 1;
+                    _side = _angle < 0 ? 1 : 2;
                     // Step size is (end minus begin) / _steps, for example (30 - 10) / 4 = 5
                     // degrees per tilt. A _steps of zero gives infinity and ends the puzzle at
                     // once.
