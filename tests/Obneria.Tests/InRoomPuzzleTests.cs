@@ -280,5 +280,183 @@ namespace Obneria.Tests
             Seconds(0.5f);
             Assert.Equal(1, won());
         }
+
+        [Fact]
+        public void KnifeHitsTheVaseWhereItIsWhenItLandsAndMovesOnceAtATime()
+        {
+            var knife = Play<GilKnife>((p, room) =>
+            {
+                p.transform.localPosition = new Vector3(0, 3);
+                Set(p, "_targetDown", At<Transform>(room, "down", 0, -1));
+                Set(p, "_vaseCoords", At<Transform>(room, "vase", -1, -2));
+                Set(p, "_targetForVase", At<Transform>(room, "mark", 0, -2));
+                Set(p, "_timeDown", 0.5f);
+                Set(p, "_timeUp", 0.5f);
+            });
+            var hit = Count(knife, "_vaseEvent");
+            knife.MoveDown();
+            Seconds(0.25f);
+            knife.MoveDown();
+            Live<Transform>("vase").position = new Vector3(1, -2);
+            Seconds(0.3f);
+            Assert.Equal(1, hit());
+            Seconds(0.5f);
+            Assert.Equal(3, knife.transform.position.y, 3);
+
+            knife.MoveDown();
+            Seconds(0.25f);
+            knife.SetPause();
+            var y = knife.transform.position.y;
+            knife.MoveDown();
+            Seconds(1);
+            Assert.Equal(y, knife.transform.position.y);
+            Assert.Equal(1, hit());
+        }
+
+        [Fact]
+        public void ScalesSinkByWeightAndBalanceOnlyWithEqualLoads()
+        {
+            var libra = Play<Libra>((p, room) =>
+            {
+                Many<Transform>(p, "_libra", "pan1", "pan2");
+                Set(p, "_maxWeight", 10f);
+                Set(p, "_timeToMove", 0.2f);
+            });
+            var won = Count(libra, "_onWin");
+            libra.AddWeightForLibra1(3);
+            libra.RemoveWeightForLibra1(3);
+            Seconds(0.3f);
+            libra.AddWeightForLibra1(5);
+            libra.AddWeightForLibra2(3);
+            Seconds(0.3f);
+            Assert.Equal(0, won());
+            Assert.Equal(new[] { -2f, -1.2f }, new[] { "pan1", "pan2" }.Select(n => (float)Math.Round(Live<Transform>(n).position.y, 3)));
+
+            libra.AddWeightForLibra2(2);
+            Seconds(0.3f);
+            Assert.Equal(1, won());
+        }
+
+        [Fact]
+        public void WeightsPressThePedestalsDownAndSwapUntilAllAreLevel()
+        {
+            var pedestals = Play<Pedestals>((p, room) =>
+            {
+                Set(p, "_initPositionsPedestals", new[] { 1, 2 });
+                Parts(p, "_weights", "weight0", "weight1");
+                Parts(p, "_lightsForWeight", "light0", "light1");
+                Many<Transform>(p, "_targetsForWeight", "level0", "level1", "level2");
+                Many<Transform>(p, "_startPosWeights", "start0", "start1");
+                Set(p, "_pedestals", Enumerable.Range(0, 2).Select(i => new Pedestals.Pedestal
+                {
+                    Positions = Enumerable.Range(0, 3).Select(j => At<Transform>(p, $"pedestal{i}.{j}", i * 2 - 1, 0).gameObject).ToArray()
+                }).ToArray());
+            });
+            var won = Count(pedestals, "_onWin");
+            int Level(int i) => Enumerable.Range(0, 3).Single(j => Live<Transform>($"pedestal{i}.{j}").gameObject.activeSelf);
+            bool Lit(int i) => Live<Transform>("light" + i).gameObject.activeSelf;
+            pedestals.SelectWeight(1);
+            Assert.True(Lit(1));
+            pedestals.ClickPedestal(0);
+            pedestals.SelectWeight(0);
+            pedestals.ClickPedestal(1);
+            Seconds(0.5f);
+            Assert.Equal(new[] { 0, 1 }, new[] { Level(0), Level(1) });
+            Assert.Equal(0, won());
+
+            pedestals.SelectWeight(0);
+            pedestals.ClickPedestal(0);
+            Seconds(0.5f);
+            Assert.Equal(1, Level(1));
+            pedestals.SelectWeight(1);
+            Seconds(0.5f);
+            Assert.Equal(new[] { 0, 0 }, new[] { Level(0), Level(1) });
+            Assert.Equal(1, won());
+            Assert.True(Lit(0) && Lit(1));
+        }
+
+        [Fact]
+        public void BricksOnTheOuterRopesWinAndAllThreeLose()
+        {
+            var first = Play<RopesAndBricks>((p, room) => Part<RopesAndBricks>(room, "other"));
+            var other = Live<RopesAndBricks>("other");
+            Func<int>[] events = { Count(first, "_onWin"), Count(first, "_onLose"), Count(other, "_onWin"), Count(other, "_onLose") };
+            first.BrickOn(0);
+            first.BrickOn(2);
+            foreach (var i in new[] { 0, 1, 2 }) other.BrickOn(i);
+            Assert.Equal(new[] { 1, 0, 0, 1 }, events.Select(e => e()));
+        }
+
+        [Fact]
+        public void RopesPulledInThePlayedOrderWinOneRopeAtATime()
+        {
+            var puzzle = Play<RopesAndButton>((p, room) =>
+            {
+                Set(p, "_sequence", new[] { 2, 1, 3 });
+                Set(p, "_ropesMoves", Enumerable.Range(0, 3).Select(i =>
+                {
+                    var rope = At<Widgets.Buttons.IndexedButton>(room, "rope" + i, i * 1.5f - 1.5f, 1);
+                    EngineHost.Load<BoxCollider2D>(rope.gameObject);
+                    return rope;
+                }).ToArray());
+                Set(p, "_targetsForRope", Enumerable.Range(0, 3).Select(i => At<Transform>(room, "pulled" + i, i * 1.5f - 1.5f, 0).gameObject).ToArray());
+                Many<QuestSound>(p, "_ropeSound", "sound0", "sound1", "sound2");
+            });
+            var won = Count(puzzle, "_onWin");
+            var ropes = Enumerable.Range(0, 3).Select(i => Live<Transform>("rope" + i)).ToArray();
+            var shown = Get<GameObject>(puzzle, "_redButtonPress");
+            puzzle.PressRedButton();
+            Seconds(0.2f);
+            Assert.True(shown.activeSelf);
+            Assert.True(ropes[1].position.y < 1);
+            Seconds(2);
+            Assert.False(shown.activeSelf);
+
+            void Pull(int rope)
+            {
+                Tap(rope * 1.5f - 1.5f, 1);
+                Seconds(0.5f);
+            }
+            Pull(2);
+            Tap(0, 1);
+            Tap(-1.5f, 1);
+            Seconds(0.5f);
+            Pull(0);
+            Assert.Equal(0, won());
+            Pull(2);
+            Assert.Equal(1, won());
+        }
+
+        [Fact]
+        public void TimerWindsOneStepPerNewMarkDraggedOnto()
+        {
+            var timer = Play<Timer>((p, room) =>
+            {
+                EngineHost.Load<BoxCollider2D>(p.gameObject).size = new Vector2(4, 4);
+                Many<Transform>(p, "_points", "p0", "p1", "p2", "p3");
+                for (var i = 0; i < 4; i++)
+                    Get<Transform[]>(p, "_points")[i].localPosition = new Vector3(new[] { 1, 0, -1, 0 }[i], new[] { 0, 1, 0, -1 }[i]);
+                Set(p, "_rotateCount", 3);
+            });
+            var won = Count(timer, "_onWin");
+            var hand = Get<GameObject>(timer, "_strelka2").transform;
+            void To(float x, float y)
+            {
+                EngineHost.PointerMove(Camera.main.WorldToScreenPoint(new Vector3(x, y)));
+                Game.Frames(3);
+            }
+            EngineHost.PointerDown(Camera.main.WorldToScreenPoint(new Vector3(1, 0)));
+            Game.Frames(3);
+            To(0.6f, 0.6f);
+            To(1, 0.1f);
+            Assert.Equal(30, hand.eulerAngles.z, 1);
+            To(0, 1);
+            To(1, 0);
+            Assert.Equal(0, won());
+            To(0, 1);
+            Assert.Equal(1, won());
+            Assert.Equal(120, hand.eulerAngles.z, 1);
+            EngineHost.PointerUp(Camera.main.WorldToScreenPoint(new Vector3(0, 1)));
+        }
     }
 }
