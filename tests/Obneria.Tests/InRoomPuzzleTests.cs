@@ -458,5 +458,135 @@ namespace Obneria.Tests
             Assert.Equal(120, hand.eulerAngles.z, 1);
             EngineHost.PointerUp(Camera.main.WorldToScreenPoint(new Vector3(0, 1)));
         }
+
+        [Fact]
+        public void VasesBrokenInOrderWinAndFourWrongOnesScareAndReset()
+        {
+            var vases = Play<Vases>((p, room) =>
+            {
+                Set(p, "_sequence", new[] { 2, 0, 1 });
+                Many<FallingObject>(p, "_vases", "vase0", "vase1", "vase2");
+                Parts(p, "_brokenVases", "broken0", "broken1", "broken2");
+                Get<Screamer>(p, "_screamer").gameObject.SetActive(false);
+            });
+            var won = Count(vases, "_onWin");
+            var screamer = Get<Screamer>(vases, "_screamer").gameObject;
+            Live<Transform>("broken0").gameObject.SetActive(true);
+            foreach (var i in new[] { 0, 1, 2 }) vases.OnPress(i);
+            Assert.False(screamer.activeSelf);
+            vases.OnPress(0);
+            Assert.True(screamer.activeSelf);
+            Assert.False(Live<Transform>("broken0").gameObject.activeSelf);
+            Game.Frames(2);
+            Assert.Equal(1, Resolve<Acme.Statistics.StatisticsManager>().GetEntry("meet_monster").Total);
+
+            foreach (var i in new[] { 2, 0 }) vases.OnPress(i);
+            Assert.Equal(0, won());
+            vases.OnPress(1);
+            Assert.Equal(1, won());
+        }
+
+        [Fact]
+        public void FiveSquashedSpidersWinAndTheWebStartsOnce()
+        {
+            var web = Play<Obneria.Puzzles.Controllers.Spiderweb>((p, room) =>
+            {
+                Set(p, "_speedSpiders", 1f);
+                foreach (var spider in Many<SpriteRenderer>(p, "_spiders", "s0", "s1", "s2", "s3", "s4")) spider.gameObject.SetActive(false);
+                var blood = Get<Obneria.Ui.Components.BloodSpots>(p, "_bloodSpots");
+                Set(blood, "_size", 3);
+                Set(blood, "_spot", EngineHost.Load<SpriteRenderer>(EngineHost.Prefab("Spot")).gameObject);
+            });
+            var spiders = Get<SpriteRenderer[]>(web, "_spiders");
+            var won = Count(web, "_Event");
+            Assert.False(spiders[0].gameObject.activeSelf);
+            Seconds(1.1f);
+            Assert.True(spiders.All(s => s.gameObject.activeSelf));
+            var at = spiders[4].transform.position;
+            Game.Frames(10);
+            Assert.NotEqual(at, spiders[4].transform.position);
+
+            for (var i = 0; i < 4; i++) web.OnSpiderClick(i);
+            web.StartSpiders();
+            Seconds(1);
+            Assert.Equal(new[] { false, false, false, false, true }, spiders.Select(s => s.gameObject.activeSelf));
+            Assert.True(Get<Obneria.Ui.Components.BloodSpots>(web, "_bloodSpots").transform.childCount > 0);
+            Assert.Equal(0, won());
+            web.OnSpiderClick(4);
+            Assert.Equal(1, won());
+        }
+
+        [Fact]
+        public void LampsTappedToTheRightColoursOpenOnce()
+        {
+            var lamps = Play<LampsController>((p, room) =>
+            {
+                Set(p, "_pass", new[] { 1, 2 });
+                Set(p, "_lamps", Enumerable.Range(0, 2).Select(i =>
+                {
+                    var lamp = At<Lamp>(room, "lamp" + i, i * 2 - 1, 1);
+                    EngineHost.Load<BoxCollider2D>(lamp.gameObject);
+                    Set(lamp, "_lamps", Enumerable.Range(0, 3).Select(j => Part<SpriteRenderer>(lamp, $"light{i}.{j}").gameObject).ToArray());
+                    return lamp;
+                }).ToArray());
+            });
+            var opened = Count(lamps, "Event");
+            void Taps(int lamp, int n)
+            {
+                for (var i = 0; i < n; i++) Tap(lamp * 2 - 1, 1);
+            }
+            Taps(0, 2);
+            Taps(1, 2);
+            Assert.Equal(0, opened());
+            Assert.Equal(new[] { false, false, true }, Enumerable.Range(0, 3).Select(j => Live<Transform>("light0." + j).gameObject.activeSelf));
+
+            Taps(0, 2);
+            Assert.Equal(1, opened());
+            Taps(0, 3);
+            Assert.Equal(1, opened());
+        }
+
+        [Fact]
+        public void BoxesOpenedInTheCodedRunFireTheirEvent()
+        {
+            var boxes = Play<Boxes>((p, room) =>
+            {
+                Set(p, "_correctSequence", "31");
+                for (var i = 0; i < 4; i++) At<QuestButton>(room, "box" + i, i - 1.5f, 2);
+            });
+            for (var i = 0; i < 4; i++)
+            {
+                var box = i;
+                OnTap("box" + i, () => boxes.OpenBox(box));
+            }
+            var opened = Count(boxes, "_event");
+            foreach (var i in new[] { 1, 3, 2, 3 }) Tap(i - 1.5f, 2);
+            Assert.Equal(0, opened());
+            Tap(1 - 1.5f, 2);
+            Assert.Equal(1, opened());
+        }
+
+        [Fact]
+        public void CounterFiresEachStepAndItsEventAtTheTarget()
+        {
+            var counter = Play<EventCounter>((p, room) =>
+            {
+                Set(p, "_targetEventCount", 3);
+                Set(p, "_onEveryInc", new[] { new UnityEvent(), new UnityEvent() });
+            });
+            var steps = Get<UnityEvent[]>(counter, "_onEveryInc").Select(e =>
+            {
+                var n = 0;
+                e.AddListener(() => n++);
+                return (Func<int>)(() => n);
+            }).ToArray();
+            var reached = Count(counter, "_event");
+            counter.IncrementCounter();
+            counter.IncrementCounter();
+            Assert.Equal(new[] { 1, 1 }, steps.Select(s => s()));
+            Assert.Equal(0, reached());
+            counter.IncrementCounter();
+            Assert.Equal(1, reached());
+        }
     }
 }
