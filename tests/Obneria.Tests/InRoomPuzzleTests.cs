@@ -56,6 +56,8 @@ namespace Obneria.Tests
             Game.Frames(1);
         }
 
+        void Tap(Component target) => Tap(target.transform.position.x, target.transform.position.y);
+
         void Tilt(float x, int frames)
         {
             Input.acceleration = new Vector3(x, 0, 0);
@@ -64,8 +66,6 @@ namespace Obneria.Tests
 
         /// <summary>A room object tapped through the game's interactables; its event is wired once the room is loaded.</summary>
         void OnTap(string button, UnityAction call) => Get<UnityEvent>(Live<QuestButton>(button), "_event").AddListener(call);
-
-        void Tap(Component target) => Tap(target.transform.position.x, target.transform.position.y);
 
         [Fact]
         public void TiltLowersTheObjectOnlyOnSwingsFromSideToSide()
@@ -587,6 +587,157 @@ namespace Obneria.Tests
             Assert.Equal(0, reached());
             counter.IncrementCounter();
             Assert.Equal(1, reached());
+        }
+
+        [Fact]
+        public void PulledSlidersRopesAndChainsFireOnlyBeyondTheirMark()
+        {
+            var slider = Play<SliderInput>((p, room) =>
+            {
+                void Handle(Component h, int i, float x)
+                {
+                    h.transform.localPosition = new Vector3(x, 3);
+                    var box = At<BoxCollider2D>(room, "box" + i, x, 1);
+                    box.size = new Vector2(0.5f, 4);
+                    Set(h, "_constrain", box);
+                    if (!(h is Obneria.Components.FallingChain)) Set(h, "_triggerValue", 0.5f);
+                }
+                Handle(p, 0, -2);
+                var thing = Part<FallingObject>(room, "FallingObject");
+                Set(thing, "_duration", 0.2f);
+                Handle(thing, 1, -0.7f);
+                var rope = Part<Obneria.Components.FallingRope>(room, "FallingRope");
+                Set(rope, "_duration", 0.2f);
+                Handle(rope, 2, 0.7f);
+                var chain = Part<Obneria.Components.FallingChain>(room, "FallingChain");
+                EngineHost.Load<BoxCollider2D>(chain.gameObject);
+                Set(chain, "_distance", 2f);
+                Handle(chain, 3, 2);
+            });
+            var handles = new Component[] { slider, Live<FallingObject>("FallingObject"), Live<Obneria.Components.FallingRope>("FallingRope"), Live<Obneria.Components.FallingChain>("FallingChain") };
+            var fired = handles.Select(h => Count(h, "_event")).ToArray();
+            var failed = Count(handles[1], "_failEvent");
+            var green = Get<GameObject>(handles[2], "_greenExit");
+            void Pull(Component h, float to, Action held = null)
+            {
+                var x = h.transform.position.x;
+                EngineHost.PointerDown(Camera.main.WorldToScreenPoint(h.transform.position));
+                Game.Frames(1);
+                EngineHost.PointerMove(Camera.main.WorldToScreenPoint(new Vector3(x, to)));
+                Game.Frames(2);
+                held?.Invoke();
+                EngineHost.PointerUp(Camera.main.WorldToScreenPoint(new Vector3(x, to)));
+                Seconds(0.3f);
+            }
+            float Y(int i) => (float)Math.Round(handles[i].transform.position.y, 3);
+
+            foreach (var h in handles) Pull(h, 2, () => Assert.True(h != handles[2] || !green.activeSelf));
+            Assert.Equal(new[] { 0, 0, 0, 0 }, fired.Select(f => f()));
+            Assert.Equal(1, failed());
+            Assert.Equal(new[] { 2f, 3f, 3f, 3f }, Enumerable.Range(0, 4).Select(Y));
+
+            foreach (var h in handles) Pull(h, -0.5f, () => Assert.True(h != handles[2] || green.activeSelf));
+            Assert.Equal(new[] { 1, 1, 0, 1 }, fired.Select(f => f()));
+            Assert.False(green.activeSelf);
+            Assert.Equal(new[] { -0.5f, -0.5f, 3f, -0.5f }, Enumerable.Range(0, 4).Select(Y));
+            Pull(handles[0], 2);
+            Pull(handles[3], 2);
+            Assert.Equal(new[] { -0.5f, -0.5f, 3f, -0.5f }, Enumerable.Range(0, 4).Select(Y));
+            Assert.Equal(new[] { 1, 1, 0, 1 }, fired.Select(f => f()));
+        }
+
+        [Fact]
+        public void JumpScaresShowOnTheirCue()
+        {
+            var lamp = Play<HandheldLamp>((p, room) =>
+            {
+                Set(p, "_numbelLevel", "1");
+                Set(p, "_numbelStep", "7");
+                Set(p, "_darknessAnimation", AnimationCurve.Linear(0, 0, 1, 1));
+                Set(p, "_screamerAnimation", AnimationCurve.Linear(0, 0, 1, 1));
+                Get<SpriteRenderer>(p, "_screamer").gameObject.SetActive(false);
+                var screamer = Part<Screamer>(room, "Screamer");
+                Set(screamer, "_delay", 0.5f);
+                Set(screamer, "_playBackwards", true);
+                Set(screamer, "_fadeIn", 0.3f);
+                Set(screamer, "_fadeOut", 0.3f);
+                screamer.gameObject.SetActive(false);
+                var flash = Part<DarkFlash>(room, "DarkFlash");
+                Set(flash, "_darknessAnimation", AnimationCurve.Linear(0, 0, 1, 1));
+                EngineHost.Load<SpriteRenderer>(flash.gameObject);
+                Get<SpriteRenderer>(Part<ScaryFaceGlass>(room, "ScaryFaceGlass"), "_scaryFaceGlass").gameObject.SetActive(false);
+            });
+            Assert.Contains("7", Extra.Acme.ActionList.Instance._listTrueAction);
+            var light = Get<Transform>(lamp, "_light");
+            var at = light.localPosition;
+            Game.Frames(10);
+            Assert.NotEqual(at, light.localPosition);
+            lamp.Trigger();
+            Seconds(2);
+            Assert.Equal(1, Get<SpriteRenderer>(lamp, "_darkness").color.a);
+            Assert.True(Get<SpriteRenderer>(lamp, "_screamer").gameObject.activeSelf);
+
+            var screamer = Live<Screamer>("Screamer");
+            var done = Count(screamer, "_event");
+            var met = new Func<double>(() => Resolve<Acme.Statistics.StatisticsManager>().GetEntry("meet_monster").Total);
+            screamer.gameObject.SetActive(true);
+            Seconds(0.4f);
+            Assert.Equal(0, met());
+            Seconds(0.5f);
+            Assert.Equal(1, met());
+            Seconds(1);
+            Assert.Equal(1, done());
+            Assert.Equal(0, screamer.GetComponent<SpriteRenderer>().color.a);
+
+            var flash = Live<DarkFlash>("DarkFlash");
+            flash.Animate();
+            Game.Frames(30);
+            Assert.True(flash.gameObject.activeSelf);
+            Seconds(0.6f);
+            Assert.False(flash.gameObject.activeSelf);
+            var face = Live<ScaryFaceGlass>("ScaryFaceGlass");
+            face.SetVisible();
+            Seconds(7);
+            Assert.True(Get<SpriteRenderer>(face, "_scaryFaceGlass").color.a > 0.99f);
+        }
+
+        [Fact]
+        public void SceneHelpersMoveFadeAndFall()
+        {
+            var move = Play<QuestMove>((p, room) =>
+            {
+                Set(p, "_targetPosition", At<Transform>(room, "target", 2, 2));
+                Set(p, "_duration", 0.5f);
+                Set(Part<QuestColor>(room, "QuestColor"), "_endColor", Color.red);
+                Set(Part<Obneria.Ui.Components.PaperFall>(room, "PaperFall"), "_endY", -3f);
+                At<Widgets.More.FingerFall>(room, "FingerFall", 0, 8);
+                At<FallPicture>(room, "FallPicture", 0, 4);
+                EngineHost.Load<SpriteRenderer>(Part<Obneria.Ui.Components.BloodSpread>(room, "BloodSpread").gameObject);
+            });
+            var color = Live<QuestColor>("QuestColor");
+            Set(color, "_duration", 0.5f);
+            Set(color, "_loopBackwards", true);
+            Set(color, "_curve", AnimationCurve.Linear(0, 0, 1, 1));
+            Set(color, "_curveBackwards", AnimationCurve.Linear(0, 0, 1, 1));
+            Func<int>[] events = { Count(move, "_event"), Count(color, "_event"), Count(color, "_eventBackwards"), Count(Live<Obneria.Ui.Components.BloodSpread>("BloodSpread"), "_event") };
+            var finger = Live<Widgets.More.FingerFall>("FingerFall");
+            move.TriggerMove();
+            color.Trigger();
+            Live<Obneria.Ui.Components.PaperFall>("PaperFall").Fall();
+            Live<FallPicture>("FallPicture").Fall();
+            Live<Obneria.Ui.Components.BloodSpread>("BloodSpread").Spread();
+            Game.Frames(30);
+            Assert.Equal(Color.red, color.GetComponent<SpriteRenderer>().color);
+            Assert.Equal(8, finger.transform.position.y);
+            finger.FallAfterSaw();
+            Seconds(3);
+            Assert.Equal(new[] { 1, 1, 1, 1 }, events.Select(e => e()));
+            Assert.Equal(new Vector3(2, 2), move.transform.position);
+            Assert.Equal(Color.white, color.GetComponent<SpriteRenderer>().color);
+            Assert.Equal(-3, Live<Transform>("PaperFall").position.y, 3);
+            Assert.Equal(-1, Live<Transform>("FallPicture").position.y, 3);
+            Assert.Equal(288, Get<GameObject>(Live<FallPicture>("FallPicture"), "_key").transform.eulerAngles.z, 1);
+            Assert.InRange(finger.transform.position.y, 1.2f, 1.4f);
         }
     }
 }
