@@ -104,10 +104,10 @@ namespace Obneria.Ux.Map
         private void OnTakePresentAfterVideo()
         {
             D.Log("on take");
-            // The reward is looked up for the current day, so the label and the collect screen
-            // always show the same day.
-            _view.SetAmountTeeth(_localizationManager.Get("Present", "Take") + " " + _dailyPresent.GetReward(_dailyPresent.GetCurrentDay()));
             _view.ShowCollectTeeths(true, _dailyPresent.GetCurrentDay());
+            // The reward is looked up for the current day, so the label and the collect screen
+            // always show the same day. The label is found only once the collect button is active.
+            _view.SetAmountTeeth(_localizationManager.Get("Present", "Take") + " " + _dailyPresent.GetReward(_dailyPresent.GetCurrentDay()));
             _view.ShowPresentes(false);
             _view.ShowPresentBox(false,0);
         }
