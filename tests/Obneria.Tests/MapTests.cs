@@ -24,8 +24,6 @@ namespace Obneria.Tests
         public override void Dispose()
         {
             Debug.Logged -= Log.Add;
-            PaidAdvertise.SetOutcome(Advertise.Chance, null);
-            MarketController.SetPaid(0);
             base.Dispose();
         }
 
