@@ -24,12 +24,12 @@ namespace Obneria.Tests
     {
         protected Host Game;
         protected readonly List<string> Windows = new List<string>();
+        private readonly string _saves = Path.Combine(Path.GetTempPath(), "obneria-tests", Guid.NewGuid().ToString("N"));
 
         protected Scene()
         {
-            var dir = Path.Combine(Path.GetTempPath(), "obneria-tests", Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            Environment.SetEnvironmentVariable("OBNERIA_SAVE_DIR", dir);
+            Directory.CreateDirectory(_saves);
+            Environment.SetEnvironmentVariable("OBNERIA_SAVE_DIR", _saves);
             UnityEngine.Random.InitState(1);
             foreach (Advertise placement in Enum.GetValues(typeof(Advertise))) PaidAdvertise.SetOutcome(placement, null);
             MarketController.SetPaid(0);
@@ -40,6 +40,7 @@ namespace Obneria.Tests
         {
             Game?.Context.Dispose();
             EngineHost.Reset();
+            Directory.Delete(_saves, true);
         }
 
         /// <summary>Boots the game; setup may change the scene and its data first.</summary>
