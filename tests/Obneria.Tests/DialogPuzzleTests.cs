@@ -33,14 +33,7 @@ namespace Obneria.Tests
             Boot(game =>
             {
                 view(View(w => w));
-                var room = Host.Room("LockRoom");
-                var trigger = Part<LockTrigger>(room, "Trigger");
-                Set(trigger, "_uid", "lock1");
-                Set(trigger, "_dialog", type);
-                Set(trigger, "_password", password);
-                Set(Part<DialogOpener>(room, "Opener"), "_dialogs", dialog);
-                if (settings != null) settings(Part<S>(room, "Settings"));
-                index = AddRoom(room);
+                index = LockRoom(type, dialog, password, room => settings?.Invoke(Part<S>(room, "Settings")));
             });
             Game.Frames(3);
             Game.Rooms.LoadLevel(index);
@@ -60,16 +53,6 @@ namespace Obneria.Tests
             Assert.Equal(1, _unlocked());
             Assert.True(_trigger.Solved);
             Assert.Null(Host.Find(typeof(V).Name + "(Clone)"));
-        }
-
-        /// <summary>The view's lights as a prefab holds them: one sprite, one flash.</summary>
-        static T Flash<T>(T view) where T : Component
-        {
-            var lights = Get<Lights>(view, "_lights");
-            Set(lights, "_lights", new[] { Part<UISprite>(lights, "Light") });
-            Set(lights, "_flashNumber", 1);
-            Set(lights, "_flashTime", 0.1f);
-            return view;
         }
 
         static T[] Many<T>(Component owner, string name, int n) where T : Component =>
@@ -164,7 +147,7 @@ namespace Obneria.Tests
         [Fact]
         public void PlumberFixedCornersAndTurnsUntilTheWaterReachesTheEnd()
         {
-            Open<PlumberSettings>(PuzzleTypes.PlumberLockController, Dialogs.PlumberLock, "", w => Flash(w.PlumberLock), s =>
+            Open<PlumberSettings>(PuzzleTypes.PlumberLockController, Dialogs.PlumberLock, "", w => { }, s =>
             {
                 s.FieldSize = 2;
                 s.WinPath = new[]
@@ -188,7 +171,7 @@ namespace Obneria.Tests
         [Fact]
         public void BlocksStuckKeyStaysAndSlidesOutOnceTheWayIsFree()
         {
-            Open<BlocksSettings>(PuzzleTypes.BlocksLockController, Dialogs.BlocksLock, "", w => Flash(w.BlocksLock), s =>
+            Open<BlocksSettings>(PuzzleTypes.BlocksLockController, Dialogs.BlocksLock, "", w => { }, s =>
             {
                 With<BoxCollider2D>(s.BlockPrefab);
                 s.DestinationY = 2;
@@ -218,7 +201,7 @@ namespace Obneria.Tests
         {
             Open<TwoRingsSettings>(type, dialog, password, w =>
             {
-                var v = Flash(view(w));
+                var v = view(w);
                 Set(v, "_buttons", new[] { Part<PushButton>(v, "Ring1"), Part<PushButton>(v, "Ring2") });
                 Parts(v, "_bigCircles", "Big1", "Big2");
                 if (v is TwoRingsLock)
@@ -256,7 +239,6 @@ namespace Obneria.Tests
             var segments = new[] { "1110111", "0010010", "1011101", "1011011", "0111010", "1101011", "1101111", "1010010", "1111111", "1111011" };
             Open<MatchSettings>(PuzzleTypes.MatchLockController, Dialogs.MatchLock, "0+4=4", w =>
             {
-                Flash(w.MatchLock);
                 With<BoxCollider2D>(Get<Match>(w.MatchLock, "_matchPrefab"));
                 Set(w.MatchLock, "_matchPlaces", Places(w.MatchLock, 25));
                 Set(w.MatchLock, "_numbers", segments.Select(d => new MatchLock.Symbol { Places = d.Select(c => c - '0').ToArray() }).ToArray());
@@ -280,7 +262,6 @@ namespace Obneria.Tests
         {
             Open<MathLockSettings>(PuzzleTypes.MathLockController, Dialogs.MathLock, "1234", w =>
             {
-                Flash(w.MathLock);
                 Set(w.MathLock, "_mathPlaces", Places(w.MathLock, 4).Select(p => p.gameObject).ToArray());
                 var cells = Many<MathCell>(w.MathLock, "Cell", 4);
                 foreach (var cell in cells)
@@ -309,7 +290,7 @@ namespace Obneria.Tests
         [Fact]
         public void ConnectionNeedsWireFromBothTerminalsToTheDynamite()
         {
-            Open<ConnectionSettings>(PuzzleTypes.ConnectionLockController, Dialogs.ConnectionLock, "", w => Flash(w.ConnectionLock), s =>
+            Open<ConnectionSettings>(PuzzleTypes.ConnectionLockController, Dialogs.ConnectionLock, "", w => { }, s =>
             {
                 s.FieldWidth = 2;
                 s.FieldHeight = 1;
@@ -333,7 +314,6 @@ namespace Obneria.Tests
         {
             Open<DominoSettings>(PuzzleTypes.DominoController, Dialogs.DominoLock, "", w =>
             {
-                Flash(w.DominoLock);
                 Set(w.DominoLock, "_targetsForSolveDomino", Places(w.DominoLock, 3).Select(p => p.gameObject).ToArray());
                 var homes = Many<Transform>(w.DominoLock, "Home", 3);
                 for (var i = 0; i < 3; i++) homes[i].localPosition = new Vector3(100 * i, -200, 0);
@@ -362,7 +342,7 @@ namespace Obneria.Tests
         [Fact]
         public void MovedCellsSameTileTwiceOnlyClearsAndASwapSolves()
         {
-            Open<MovedCellsSettings>(PuzzleTypes.MovedCellsController, Dialogs.MovedCells, "", w => Flash(w.MovedCellsLock), s =>
+            Open<MovedCellsSettings>(PuzzleTypes.MovedCellsController, Dialogs.MovedCells, "", w => { }, s =>
             {
                 Many<MovedCell>(s.SquarePrefab.transform, "Tile", 3);
                 s.StartPosition = new[] { 1, 0, 2 };

@@ -26,10 +26,8 @@ namespace Obneria.Tests
             Game.Frames(3);
             Game.Rooms.LoadLevel(index);
             Game.Frames(1);
-            return Live<T>(typeof(T).Name);
+            return InRoom<T>(typeof(T).Name);
         }
-
-        T Live<T>(string name) => Game.Rooms.CurrentRoom.GetComponentsInChildren<T>(true).First(c => ((Component)(object)c).name == name);
 
         static T At<T>(Component owner, string name, float x, float y) where T : Component
         {
@@ -47,15 +45,6 @@ namespace Obneria.Tests
 
         void Seconds(float s) => Game.Frames((int)(s * 60) + 2);
 
-        void Tap(float x, float y)
-        {
-            var screen = (Vector2)Camera.main.WorldToScreenPoint(new Vector3(x, y));
-            EngineHost.PointerDown(screen);
-            Game.Frames(1);
-            EngineHost.PointerUp(screen);
-            Game.Frames(1);
-        }
-
         void Tap(Component target) => Tap(target.transform.position.x, target.transform.position.y);
 
         void Tilt(float x, int frames)
@@ -65,7 +54,7 @@ namespace Obneria.Tests
         }
 
         /// <summary>A room object tapped through the game's interactables; its event is wired once the room is loaded.</summary>
-        void OnTap(string button, UnityAction call) => Get<UnityEvent>(Live<QuestButton>(button), "_event").AddListener(call);
+        void OnTap(string button, UnityAction call) => Get<UnityEvent>(InRoom<QuestButton>(button), "_event").AddListener(call);
 
         [Fact]
         public void TiltLowersTheObjectOnlyOnSwingsFromSideToSide()
@@ -136,7 +125,7 @@ namespace Obneria.Tests
                 Set(p, "_closed", new[] { -1.5f, 0, 1.5f }.Select((x, i) => At<QuestButton>(room, "box" + i, x, 2).gameObject).ToArray());
                 Parts(p, "_opened", "open0", "open1", "open2");
             });
-            var boxes = Enumerable.Range(0, 3).Select(i => Live<BoxCollider2D>("box" + i)).ToArray();
+            var boxes = Enumerable.Range(0, 3).Select(i => InRoom<BoxCollider2D>("box" + i)).ToArray();
             for (var i = 0; i < 3; i++)
             {
                 var box = i;
@@ -177,7 +166,7 @@ namespace Obneria.Tests
                 Parts(p, "_lamps", "lamp0", "lamp1", "lamp2", "lamp3");
             });
             var won = Count(puzzle, "_onWin");
-            int Shown(int colour) => Enumerable.Range(0, 3).Where(j => Live<Transform>("count" + colour).GetChild(j).gameObject.activeSelf).Sum(j => j + 1);
+            int Shown(int colour) => Enumerable.Range(0, 3).Where(j => InRoom<Transform>("count" + colour).GetChild(j).gameObject.activeSelf).Sum(j => j + 1);
             void Pop(int colour)
             {
                 var bubbles = puzzle.GetComponentsInChildren<Bubble>();
@@ -185,7 +174,7 @@ namespace Obneria.Tests
             }
             void Phase(int lamp)
             {
-                for (var i = 0; i < 300 && Live<Transform>("lamp" + lamp).gameObject.activeSelf; i++) Game.Frames(1);
+                for (var i = 0; i < 300 && InRoom<Transform>("lamp" + lamp).gameObject.activeSelf; i++) Game.Frames(1);
             }
             Assert.Equal(new[] { 2, 3, 1, 1 }, Enumerable.Range(0, 4).Select(Shown));
 
@@ -226,16 +215,16 @@ namespace Obneria.Tests
                 Set(chains, "_dependency", new[] { new[] { 1 }, new int[0], new int[0] }.Select(d => new Chains.DependencyChain { Dependencies = d }).ToArray());
                 Parts(chains, "_fires", "fire0", "fire1", "fire2");
             });
-            var chains = Enumerable.Range(0, 3).Select(i => Live<Chain>("chain" + i)).ToArray();
+            var chains = Enumerable.Range(0, 3).Select(i => InRoom<Chain>("chain" + i)).ToArray();
             for (var i = 0; i < 3; i++)
             {
                 var lever = i;
                 Get<UnityEvent>(chains[i], "_additionalPressEvent").AddListener(() => levers.SetLeverPress(lever));
                 Get<UnityEvent>(chains[i], "_additionalUnPressEvent").AddListener(() => levers.SetLeverUnPress(lever));
             }
-            var won = Count(Live<Chains>("Chains"), "_onWin");
+            var won = Count(InRoom<Chains>("Chains"), "_onWin");
             var correct = Count(levers, "_correctEvent");
-            bool[] Fires() => Enumerable.Range(0, 3).Select(i => Live<Transform>("fire" + i).gameObject.activeSelf).ToArray();
+            bool[] Fires() => Enumerable.Range(0, 3).Select(i => InRoom<Transform>("fire" + i).gameObject.activeSelf).ToArray();
 
             Tap(chains[1]);
             Seconds(0.5f);
@@ -297,7 +286,7 @@ namespace Obneria.Tests
             knife.MoveDown();
             Seconds(0.25f);
             knife.MoveDown();
-            Live<Transform>("vase").position = new Vector3(1, -2);
+            InRoom<Transform>("vase").position = new Vector3(1, -2);
             Seconds(0.3f);
             Assert.Equal(1, hit());
             Seconds(0.5f);
@@ -330,7 +319,7 @@ namespace Obneria.Tests
             libra.AddWeightForLibra2(3);
             Seconds(0.3f);
             Assert.Equal(0, won());
-            Assert.Equal(new[] { -2f, -1.2f }, new[] { "pan1", "pan2" }.Select(n => (float)Math.Round(Live<Transform>(n).position.y, 3)));
+            Assert.Equal(new[] { -2f, -1.2f }, new[] { "pan1", "pan2" }.Select(n => (float)Math.Round(InRoom<Transform>(n).position.y, 3)));
 
             libra.AddWeightForLibra2(2);
             Seconds(0.3f);
@@ -353,8 +342,8 @@ namespace Obneria.Tests
                 }).ToArray());
             });
             var won = Count(pedestals, "_onWin");
-            int Level(int i) => Enumerable.Range(0, 3).Single(j => Live<Transform>($"pedestal{i}.{j}").gameObject.activeSelf);
-            bool Lit(int i) => Live<Transform>("light" + i).gameObject.activeSelf;
+            int Level(int i) => Enumerable.Range(0, 3).Single(j => InRoom<Transform>($"pedestal{i}.{j}").gameObject.activeSelf);
+            bool Lit(int i) => InRoom<Transform>("light" + i).gameObject.activeSelf;
             pedestals.SelectWeight(1);
             Assert.True(Lit(1));
             pedestals.ClickPedestal(0);
@@ -379,7 +368,7 @@ namespace Obneria.Tests
         public void BricksOnTheOuterRopesWinAndAllThreeLose()
         {
             var first = Play<RopesAndBricks>((p, room) => Part<RopesAndBricks>(room, "other"));
-            var other = Live<RopesAndBricks>("other");
+            var other = InRoom<RopesAndBricks>("other");
             Func<int>[] events = { Count(first, "_onWin"), Count(first, "_onLose"), Count(other, "_onWin"), Count(other, "_onLose") };
             first.BrickOn(0);
             first.BrickOn(2);
@@ -403,7 +392,7 @@ namespace Obneria.Tests
                 Many<QuestSound>(p, "_ropeSound", "sound0", "sound1", "sound2");
             });
             var won = Count(puzzle, "_onWin");
-            var ropes = Enumerable.Range(0, 3).Select(i => Live<Transform>("rope" + i)).ToArray();
+            var ropes = Enumerable.Range(0, 3).Select(i => InRoom<Transform>("rope" + i)).ToArray();
             var shown = Get<GameObject>(puzzle, "_redButtonPress");
             puzzle.PressRedButton();
             Seconds(0.2f);
@@ -471,12 +460,12 @@ namespace Obneria.Tests
             });
             var won = Count(vases, "_onWin");
             var screamer = Get<Screamer>(vases, "_screamer").gameObject;
-            Live<Transform>("broken0").gameObject.SetActive(true);
+            InRoom<Transform>("broken0").gameObject.SetActive(true);
             foreach (var i in new[] { 0, 1, 2 }) vases.OnPress(i);
             Assert.False(screamer.activeSelf);
             vases.OnPress(0);
             Assert.True(screamer.activeSelf);
-            Assert.False(Live<Transform>("broken0").gameObject.activeSelf);
+            Assert.False(InRoom<Transform>("broken0").gameObject.activeSelf);
             Game.Frames(2);
             Assert.Equal(1, Resolve<Acme.Statistics.StatisticsManager>().GetEntry("meet_monster").Total);
 
@@ -538,7 +527,7 @@ namespace Obneria.Tests
             Taps(0, 2);
             Taps(1, 2);
             Assert.Equal(0, opened());
-            Assert.Equal(new[] { false, false, true }, Enumerable.Range(0, 3).Select(j => Live<Transform>("light0." + j).gameObject.activeSelf));
+            Assert.Equal(new[] { false, false, true }, Enumerable.Range(0, 3).Select(j => InRoom<Transform>("light0." + j).gameObject.activeSelf));
 
             Taps(0, 2);
             Assert.Equal(1, opened());
@@ -614,7 +603,7 @@ namespace Obneria.Tests
                 Set(chain, "_distance", 2f);
                 Handle(chain, 3, 2);
             });
-            var handles = new Component[] { slider, Live<FallingObject>("FallingObject"), Live<Obneria.Components.FallingRope>("FallingRope"), Live<Obneria.Components.FallingChain>("FallingChain") };
+            var handles = new Component[] { slider, InRoom<FallingObject>("FallingObject"), InRoom<Obneria.Components.FallingRope>("FallingRope"), InRoom<Obneria.Components.FallingChain>("FallingChain") };
             var fired = handles.Select(h => Count(h, "_event")).ToArray();
             var failed = Count(handles[1], "_failEvent");
             var green = Get<GameObject>(handles[2], "_greenExit");
@@ -677,7 +666,7 @@ namespace Obneria.Tests
             Assert.Equal(1, Get<SpriteRenderer>(lamp, "_darkness").color.a);
             Assert.True(Get<SpriteRenderer>(lamp, "_screamer").gameObject.activeSelf);
 
-            var screamer = Live<Screamer>("Screamer");
+            var screamer = InRoom<Screamer>("Screamer");
             var done = Count(screamer, "_event");
             var met = new Func<double>(() => Resolve<Acme.Statistics.StatisticsManager>().GetEntry("meet_monster").Total);
             screamer.gameObject.SetActive(true);
@@ -689,13 +678,13 @@ namespace Obneria.Tests
             Assert.Equal(1, done());
             Assert.Equal(0, screamer.GetComponent<SpriteRenderer>().color.a);
 
-            var flash = Live<DarkFlash>("DarkFlash");
+            var flash = InRoom<DarkFlash>("DarkFlash");
             flash.Animate();
             Game.Frames(30);
             Assert.True(flash.gameObject.activeSelf);
             Seconds(0.6f);
             Assert.False(flash.gameObject.activeSelf);
-            var face = Live<ScaryFaceGlass>("ScaryFaceGlass");
+            var face = InRoom<ScaryFaceGlass>("ScaryFaceGlass");
             face.SetVisible();
             Seconds(7);
             Assert.True(Get<SpriteRenderer>(face, "_scaryFaceGlass").color.a > 0.99f);
@@ -714,18 +703,18 @@ namespace Obneria.Tests
                 At<FallPicture>(room, "FallPicture", 0, 4);
                 EngineHost.Load<SpriteRenderer>(Part<Obneria.Ui.Components.BloodSpread>(room, "BloodSpread").gameObject);
             });
-            var color = Live<QuestColor>("QuestColor");
+            var color = InRoom<QuestColor>("QuestColor");
             Set(color, "_duration", 0.5f);
             Set(color, "_loopBackwards", true);
             Set(color, "_curve", AnimationCurve.Linear(0, 0, 1, 1));
             Set(color, "_curveBackwards", AnimationCurve.Linear(0, 0, 1, 1));
-            Func<int>[] events = { Count(move, "_event"), Count(color, "_event"), Count(color, "_eventBackwards"), Count(Live<Obneria.Ui.Components.BloodSpread>("BloodSpread"), "_event") };
-            var finger = Live<Widgets.More.FingerFall>("FingerFall");
+            Func<int>[] events = { Count(move, "_event"), Count(color, "_event"), Count(color, "_eventBackwards"), Count(InRoom<Obneria.Ui.Components.BloodSpread>("BloodSpread"), "_event") };
+            var finger = InRoom<Widgets.More.FingerFall>("FingerFall");
             move.TriggerMove();
             color.Trigger();
-            Live<Obneria.Ui.Components.PaperFall>("PaperFall").Fall();
-            Live<FallPicture>("FallPicture").Fall();
-            Live<Obneria.Ui.Components.BloodSpread>("BloodSpread").Spread();
+            InRoom<Obneria.Ui.Components.PaperFall>("PaperFall").Fall();
+            InRoom<FallPicture>("FallPicture").Fall();
+            InRoom<Obneria.Ui.Components.BloodSpread>("BloodSpread").Spread();
             Game.Frames(30);
             Assert.Equal(Color.red, color.GetComponent<SpriteRenderer>().color);
             Assert.Equal(8, finger.transform.position.y);
@@ -734,9 +723,9 @@ namespace Obneria.Tests
             Assert.Equal(new[] { 1, 1, 1, 1 }, events.Select(e => e()));
             Assert.Equal(new Vector3(2, 2), move.transform.position);
             Assert.Equal(Color.white, color.GetComponent<SpriteRenderer>().color);
-            Assert.Equal(-3, Live<Transform>("PaperFall").position.y, 3);
-            Assert.Equal(-1, Live<Transform>("FallPicture").position.y, 3);
-            Assert.Equal(288, Get<GameObject>(Live<FallPicture>("FallPicture"), "_key").transform.eulerAngles.z, 1);
+            Assert.Equal(-3, InRoom<Transform>("PaperFall").position.y, 3);
+            Assert.Equal(-1, InRoom<Transform>("FallPicture").position.y, 3);
+            Assert.Equal(288, Get<GameObject>(InRoom<FallPicture>("FallPicture"), "_key").transform.eulerAngles.z, 1);
             Assert.InRange(finger.transform.position.y, 1.2f, 1.4f);
         }
     }

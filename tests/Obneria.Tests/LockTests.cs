@@ -33,19 +33,6 @@ namespace Obneria.Tests
         // A move the lock rejects is reported to analytics as an error action.
         void OnLog(string line) => _rejected += line.StartsWith("AndroidJavaClass") && line.Contains(AppMetrica.AppMetricaEvents.ErrorAction) ? 1 : 0;
 
-        /// <summary>A room holding a lock trigger and the dialog opener beside it.</summary>
-        int LockRoom(PuzzleTypes type, Dialogs dialog, string password, Action<RoomScene> more = null)
-        {
-            var room = Host.Room("LockRoom");
-            var trigger = Part<LockTrigger>(room, "Trigger");
-            Set(trigger, "_uid", "lock1");
-            Set(trigger, "_dialog", type);
-            Set(trigger, "_password", password);
-            Set(Part<DialogOpener>(room, "Opener"), "_dialogs", dialog);
-            more?.Invoke(room);
-            return AddRoom(room);
-        }
-
         LockTrigger Enter(int room, Action<DialogOpener> open = null)
         {
             Game.Frames(3);
@@ -79,13 +66,6 @@ namespace Obneria.Tests
         }
 
         // The win lights finish only when they have a sprite to flash.
-        static T WithLights<T>(T view) where T : Component
-        {
-            var lights = Get<Lights>(view, "_lights");
-            Set(lights, "_lights", new[] { Part<UISprite>(lights, "light") });
-            return view;
-        }
-
         static T[] Many<T>(Component owner, string field, string name, int n) where T : Component
         {
             var parts = Enumerable.Range(0, n).Select(i => Part<T>(owner, name + i)).ToArray();
@@ -148,7 +128,7 @@ namespace Obneria.Tests
             {
                 basis = EngineHost.Prefab("RingBasis");
                 foreach (var ring in new[] { "OuterRing", "MiddleRing", "InnerRing" }) Part<Transform>(basis.transform, ring);
-                WithLights(View(w => w.RingLock));
+                View(w => w.RingLock);
                 room = LockRoom(PuzzleTypes.RingLockController, Dialogs.RingLock, "");
             });
             var trigger = Enter(room, o => o.OpenDialog(basis));
@@ -170,7 +150,7 @@ namespace Obneria.Tests
             var room = 0;
             Boot(game =>
             {
-                foreach (var pin in Many<Pin>(WithLights(View(w => w.DoorLock)), "_pins", "pin", 3)) Set(pin, "_positions", new Vector3[3]);
+                foreach (var pin in Many<Pin>(View(w => w.DoorLock), "_pins", "pin", 3)) Set(pin, "_positions", new Vector3[3]);
                 room = LockRoom(PuzzleTypes.DoorLockController, Dialogs.DoorLock, "120");
             });
             var trigger = Enter(room);
@@ -216,7 +196,7 @@ namespace Obneria.Tests
             var room = 0;
             Boot(game =>
             {
-                var view = WithLights(View(w => w.CompassLock));
+                var view = View(w => w.CompassLock);
                 var points = Many<CompassPoint>(view, "_points", "point", 4);
                 var start = Part<CompassPoint>(view, "centre");
                 Set(view, "_startPoint", start);
@@ -258,7 +238,7 @@ namespace Obneria.Tests
             var room = 0;
             Boot(game =>
             {
-                Many<ButtonBarleyBreak>(WithLights(View(w => w.BarleyBreakLock)), "_cells", "tile", 16);
+                Many<ButtonBarleyBreak>(View(w => w.BarleyBreakLock), "_cells", "tile", 16);
                 room = LockRoom(PuzzleTypes.BarleyBreakLockController, Dialogs.BarleyBreakLock, "");
             });
             var trigger = Enter(room);
@@ -282,7 +262,7 @@ namespace Obneria.Tests
             BarleyLockSettings settings = null;
             Boot(game =>
             {
-                WithLights(View(w => w.BarleyBreakLock2));
+                View(w => w.BarleyBreakLock2);
                 settings = Board<ButtonBarleyBreak2>("Barley2", 9, 0, 1, 2, 3, 8, 5, 6, 4, 7);
                 room = LockRoom(PuzzleTypes.BarleyBreakLockController2, Dialogs.BarleyBreakLock2, "");
             });
@@ -306,7 +286,7 @@ namespace Obneria.Tests
             BarleyLockSettings settings = null;
             Boot(game =>
             {
-                Many<ButtonBarleyBreak>(WithLights(View(w => w.BarleyWithRotate)), "_buttons", "turn", 5);
+                Many<ButtonBarleyBreak>(View(w => w.BarleyWithRotate), "_buttons", "turn", 5);
                 settings = Board<UISprite>("BarleyRotate", 16, 4, 0, 2, 3, 5, 1, 6, 7, 8, 9, 14, 10, 12, 13, 15, 11);
                 room = LockRoom(PuzzleTypes.BarleyBreakWithRotateController, Dialogs.BarleyBreakWithRotate, "");
             });
@@ -326,7 +306,7 @@ namespace Obneria.Tests
             CellsLockSettings settings = null;
             Boot(game =>
             {
-                var view = WithLights(View(w => w.CellsLock));
+                var view = View(w => w.CellsLock);
                 foreach (var cell in Many<UILabel>(view, "_cells", "cell", 9))
                 {
                     EngineHost.Load<BoxCollider2D>(cell.gameObject);
@@ -356,7 +336,7 @@ namespace Obneria.Tests
             RotaryBoxesSettings settings = null;
             Boot(game =>
             {
-                WithLights(View(w => w.RotaryBoxes));
+                View(w => w.RotaryBoxes);
                 settings = EngineHost.Load<RotaryBoxesSettings>(EngineHost.Prefab("Boxes"));
                 Set(settings, "_startRotateCells", new[] { 2, 3 });
                 Many<ButtonRotaryBoxes>(settings, null, "box", 2);

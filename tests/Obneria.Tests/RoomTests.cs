@@ -73,17 +73,6 @@ namespace Obneria.Tests
             return go;
         }
 
-        T In<T>(string name) where T : Component => Game.Rooms.CurrentRoom.GetComponentsInChildren<T>(true).First(c => c.name == name);
-
-        void Tap(float x, float y)
-        {
-            var screen = Camera.main.WorldToScreenPoint(new Vector3(x, y));
-            EngineHost.PointerDown(screen);
-            Game.Frames(1);
-            EngineHost.PointerUp(screen);
-            Game.Frames(1);
-        }
-
         static Ui.Cell Cell(int i) => Host.Find("Cell" + i).GetComponent<Ui.Cell>();
 
         static bool Shown(Ui.Cell cell, string part) => Get<UISprite>(cell, part).gameObject.activeSelf;
@@ -103,14 +92,14 @@ namespace Obneria.Tests
                 AddRoom(next);
             });
             Enter(hall);
-            var door = In<QuestButton>("Door");
+            var door = InRoom<QuestButton>("Door");
             var opened = Count(door, "_event");
 
             Tap(0, 0);
-            Assert.False(In<Transform>("Lamp").gameObject.activeSelf);
-            Assert.Equal(0, In<ColaButton>("Under").Value);
+            Assert.False(InRoom<Transform>("Lamp").gameObject.activeSelf);
+            Assert.Equal(0, InRoom<ColaButton>("Under").Value);
             Tap(0, 0);
-            Assert.True(In<Transform>("Lamp").gameObject.activeSelf);
+            Assert.True(InRoom<Transform>("Lamp").gameObject.activeSelf);
 
             Tap(2, 0);
             Assert.Equal(0, opened());
@@ -121,7 +110,7 @@ namespace Obneria.Tests
 
             Game.Rooms.LoadLevel(hall + 1);
             Game.Frames(1);
-            var exit = Count(In<QuestButton>("Exit"), "_event");
+            var exit = Count(InRoom<QuestButton>("Exit"), "_event");
             Tap(0, 0);
             Assert.Equal(1, exit());
         }
@@ -134,11 +123,11 @@ namespace Obneria.Tests
                 Item(room, "Key", 0, 0, Key);
                 Item(room, "Spare", 2, 0, Key, ("_locked", true));
             }));
-            var picked = Count(In<ItemInstance>("Key"), "_event");
+            var picked = Count(InRoom<ItemInstance>("Key"), "_event");
 
             Tap(0, 0);
             Assert.Equal(1, picked());
-            Assert.False(In<ItemInstance>("Key").gameObject.activeSelf);
+            Assert.False(InRoom<ItemInstance>("Key").gameObject.activeSelf);
             Assert.Equal(1, Backpack.Count(Key));
             Assert.Equal("key", Get<UISprite>(Cell(0), "_icon").spriteName);
             Assert.True(Shown(Cell(0), "_icon"));
@@ -146,14 +135,14 @@ namespace Obneria.Tests
 
             Tap(2, 0);
             Assert.Equal(1, Backpack.Count(Key));
-            In<ItemInstance>("Spare").SetLocked(false);
+            InRoom<ItemInstance>("Spare").SetLocked(false);
             Tap(2, 0);
             Assert.Equal(2, Backpack.Container.Cells[0].Quantity);
 
             Game.Rooms.LoadCurrentLevel();
             Game.Frames(1);
             Assert.Equal(0, Backpack.Count(Key));
-            Assert.True(In<ItemInstance>("Key").gameObject.activeSelf);
+            Assert.True(InRoom<ItemInstance>("Key").gameObject.activeSelf);
         }
 
         [Fact]
@@ -186,10 +175,10 @@ namespace Obneria.Tests
                 At<ItemInput>(room, "Lock", 2, 0, ("_item", Key), ("_removable", true));
                 At<ItemsInput>(room, "Box", -2, 0, ("_items", new[] { Knife, Key }), ("_events", new[] { new UnityEvent(), new UnityEvent() }));
             }));
-            var input = In<ItemInput>("Lock");
+            var input = InRoom<ItemInput>("Lock");
             var opened = Count(input, "_event");
             var boxKey = 0;
-            Get<UnityEvent[]>(In<ItemsInput>("Box"), "_events")[1].AddListener(() => boxKey++);
+            Get<UnityEvent[]>(InRoom<ItemsInput>("Box"), "_events")[1].AddListener(() => boxKey++);
 
             Tap(2, 0);
             Assert.Equal(0, opened());
@@ -228,17 +217,17 @@ namespace Obneria.Tests
                 Set(key, "_item", Key);
                 key.SetLocked(true);
             }));
-            var opened = Count(In<ItemInput>("Hole"), "_event");
+            var opened = Count(InRoom<ItemInput>("Hole"), "_event");
             Vector2 Screen(float x, float y) => Camera.main.WorldToScreenPoint(new Vector3(x, y));
 
             EngineHost.PointerDown(Screen(0, 0));
             Game.Frames(1);
             EngineHost.PointerMove(Screen(0, -3));
             Game.Frames(3);
-            Assert.Equal(new Vector3(0, -3), In<ItemInstance>("Blade").transform.position);
+            Assert.Equal(new Vector3(0, -3), InRoom<ItemInstance>("Blade").transform.position);
             EngineHost.PointerUp(Screen(0, -3));
             Game.Frames(70);
-            Assert.Equal(Vector3.zero, In<ItemInstance>("Blade").transform.position);
+            Assert.Equal(Vector3.zero, InRoom<ItemInstance>("Blade").transform.position);
 
             EngineHost.PointerDown(Screen(0, 0));
             Game.Frames(1);
@@ -247,7 +236,7 @@ namespace Obneria.Tests
             EngineHost.PointerUp(Screen(3, 0));
             Game.Frames(1);
             Assert.Equal(1, opened());
-            Assert.False(In<ItemInstance>("Blade").gameObject.activeSelf);
+            Assert.False(InRoom<ItemInstance>("Blade").gameObject.activeSelf);
             Assert.Equal(0, Backpack.Count(Blade));
 
             Tap(-3, 0);
@@ -330,12 +319,12 @@ namespace Obneria.Tests
                 Set(sprite, "_on", on);
                 Set(sprite, "_off", off);
             }));
-            bool Active(string name) => In<Transform>(name).gameObject.activeSelf;
+            bool Active(string name) => InRoom<Transform>(name).gameObject.activeSelf;
 
             Tap(0, 0);
             Game.Frames(1);
             Assert.True(Active("Light"));
-            Assert.Equal(on, In<SpriteRenderer>("Renderer").sprite);
+            Assert.Equal(on, InRoom<SpriteRenderer>("Renderer").sprite);
             Assert.False(Active("Gate"));
 
             Tap(2, 0);
@@ -345,7 +334,7 @@ namespace Obneria.Tests
             Tap(0, 0);
             Game.Frames(1);
             Assert.False(Active("Light") || Active("Gate"));
-            Assert.Equal(off, In<SpriteRenderer>("Renderer").sprite);
+            Assert.Equal(off, InRoom<SpriteRenderer>("Renderer").sprite);
         }
 
         [Fact]
@@ -370,19 +359,19 @@ namespace Obneria.Tests
 
             Boot(Room);
             var values = Values();
-            Assert.True(In<ItemInstance>("Key").gameObject.activeSelf);
+            Assert.True(InRoom<ItemInstance>("Key").gameObject.activeSelf);
             Tap(0, 0);
             Tap(2, 0);
             var save = Resolve<ColaSignals.SaveValue>();
-            save.Fire(In<ColaButton>("Switch"));
-            save.Fire(In<ItemInstance>("Key"));
+            save.Fire(InRoom<ColaButton>("Switch"));
+            save.Fire(InRoom<ItemInstance>("Key"));
             values.Save();
 
             Restart(Room);
             Values();
-            var button = In<ColaButton>("Switch");
+            var button = InRoom<ColaButton>("Switch");
             Assert.Equal(1, button.Value);
-            Assert.False(In<ItemInstance>("Key").gameObject.activeSelf);
+            Assert.False(InRoom<ItemInstance>("Key").gameObject.activeSelf);
             button.Value = 0;
             Resolve<ColaSignals.LoadValue>().Fire(button);
             Assert.Equal(1, button.Value);

@@ -6,6 +6,10 @@ using Acme.Advertising;
 using Acme.Advertising.Enums;
 using Acme.Market;
 using Obneria.Gameplay;
+using Obneria.Gameplay.Helpers;
+using Obneria.Gameplay.Helpers.Enums;
+using Obneria.Puzzles;
+using Obneria.Puzzles.Enums;
 using Obneria.Settings;
 using Play;
 using UnityEngine;
@@ -65,6 +69,19 @@ namespace Obneria.Tests
 
         protected void Click(string name) => Assert.True(Game.Click(name), "no active object named " + name);
 
+        /// <summary>A tap at a world point: pointer down and up through the main camera, a frame after each.</summary>
+        protected void Tap(float x, float y)
+        {
+            var screen = Camera.main.WorldToScreenPoint(new Vector3(x, y));
+            EngineHost.PointerDown(screen);
+            Game.Frames(1);
+            EngineHost.PointerUp(screen);
+            Game.Frames(1);
+        }
+
+        /// <summary>A part of the room on screen, inactive ones included.</summary>
+        protected T InRoom<T>(string name) where T : Component => Game.Rooms.CurrentRoom.GetComponentsInChildren<T>(true).First(c => c.name == name);
+
         /// <summary>The view prefab of a window, as ObneriaSettings references it.</summary>
         protected T View<T>(Func<Windows, T> window) => window(Host.Field<Windows>(Game.Settings, "_windows"));
 
@@ -75,6 +92,19 @@ namespace Obneria.Tests
             var levels = Host.Field<RoomScene[]>(data, "_levels").Append(room).ToArray();
             Host.SetField(data, "_levels", levels);
             return data.GetLastLevel();
+        }
+
+        /// <summary>A room holding a lock trigger and the dialog opener beside it.</summary>
+        protected int LockRoom(PuzzleTypes type, Dialogs dialog, string password, Action<RoomScene> more = null)
+        {
+            var room = Host.Room("LockRoom");
+            var trigger = Part<LockTrigger>(room, "Trigger");
+            Set(trigger, "_uid", "lock1");
+            Set(trigger, "_dialog", type);
+            Set(trigger, "_password", password);
+            Set(Part<DialogOpener>(room, "Opener"), "_dialogs", dialog);
+            more?.Invoke(room);
+            return AddRoom(room);
         }
 
         /// <summary>A part of a prefab: a child object with a component loaded as the serializer loads it.</summary>
