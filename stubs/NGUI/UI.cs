@@ -1,5 +1,4 @@
 // Stand-in for NGUI (Scripts/UI): label, sprite, root, panel clipping and UICamera (mainCamera and a host click). Nothing is drawn.
-using System.Collections.Generic;
 using Plugins.Extensions.NGUI.Scripts.Internal;
 using UnityEngine;
 
@@ -44,23 +43,10 @@ namespace Plugins.Extensions.NGUI.Scripts.UI
 
 	public class UICamera : MonoBehaviour
 	{
-		private static readonly List<UICamera> Cameras = new List<UICamera>();
-
-		// The camera of the first enabled UICamera; the main camera when the scene has none.
+		// The UI is drawn by the main camera here.
 		public static Camera mainCamera
 		{
-			get
-			{
-				Cameras.RemoveAll(c => c == null);
-				foreach (var c in Cameras)
-					if (c.enabled && c.gameObject.activeInHierarchy) return c.GetComponent<Camera>();
-				return Camera.main;
-			}
-		}
-
-		private void Awake()
-		{
-			Cameras.Add(this);
+			get { return Camera.main; }
 		}
 
 		// Host click on a widget, as NGUI delivers a tap: press, release, click, to the object's UIEventListener.

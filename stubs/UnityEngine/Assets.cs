@@ -105,17 +105,12 @@ namespace UnityEngine
     }
 
     // The phone's Java side: the call is logged and nothing else happens.
-    public class AndroidJavaObject
+    public class AndroidJavaClass
     {
-        internal readonly string _className;
-        internal AndroidJavaObject(string className) => _className = className;
+        readonly string _className;
+        public AndroidJavaClass(string className) => _className = className;
         public void CallStatic(string methodName, params object[] args) =>
             Debug.Log($"AndroidJavaClass {_className}.{methodName}({string.Join(", ", (args ?? new object[0]).Select(a => a?.ToString() ?? "null"))})");
-    }
-
-    public class AndroidJavaClass : AndroidJavaObject
-    {
-        public AndroidJavaClass(string className) : base(className) { }
     }
 
     // Kept in OBNERIA_SAVE_DIR (default: a folder under local app data), written by Save.
@@ -211,6 +206,6 @@ namespace UnityEngine.Audio
 
 namespace UnityEngine.UI
 {
-    // The game imports this namespace without using a type from it.
+    // The game imports this namespace without using a type from it; an assembly shows a namespace only through a type.
     internal static class Namespace { }
 }

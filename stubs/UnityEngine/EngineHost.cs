@@ -47,8 +47,8 @@ namespace UnityEngine
             if (Input._held && _pressed) SendAll(_pressed._go, "OnMouseDrag");
             Starts();
             Each("Update");
-            foreach (var r in _routines.ToArray()) if (r.Frame != _frame && r.Alive && r.WakeAt <= _now + 1e-7 && (r.Waiting == null || r.Waiting._done)) Step(r);
-            _routines.RemoveAll(r => r.Done._done || !r.Alive);
+            foreach (var r in _routines.ToArray()) if (r.Frame != _frame && r.Alive && r.WakeAt <= _now + 1e-7) Step(r);
+            _routines.RemoveAll(r => r.Done || !r.Alive);
             Each("LateUpdate");
             var dead = _toDestroy.ToArray();
             _toDestroy.Clear();
@@ -207,7 +207,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour m && m._awoken && !m._started && !m._deferred && Active(m))
                 {
                     m._started = true;
-                    if (Send(m, "Start") is IEnumerator e) StartCoroutine(m, e);
+                    Send(m, "Start");
                 }
         }
 
@@ -254,40 +254,27 @@ namespace UnityEngine
         class Routine
         {
             public MonoBehaviour Owner;
-            public readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
-            public readonly Coroutine Done = new Coroutine();
-            public Coroutine Waiting;
+            public IEnumerator Body;
             public double WakeAt;
             public int Frame;
+            public bool Done;
             public bool Alive => Owner && Owner._go != null && Owner._go.activeInHierarchy;
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var r = new Routine { Owner = owner };
-            r.Stack.Push(routine);
+            var r = new Routine { Owner = owner, Body = routine };
             _routines.Add(r);
             Step(r);
-            return r.Done;
+            return new Coroutine();
         }
 
+        // Runs to the next yield: WaitForSeconds sleeps that long, anything else waits a frame.
         static void Step(Routine r)
         {
             r.Frame = _frame;
-            r.Waiting = null;
-            while (r.Stack.Count > 0)
-            {
-                var top = r.Stack.Peek();
-                if (!top.MoveNext()) { r.Stack.Pop(); continue; }
-                switch (top.Current)
-                {
-                    case IEnumerator inner: r.Stack.Push(inner); continue;
-                    case WaitForSeconds w: r.WakeAt = _now + w._seconds; return;
-                    case Coroutine c: r.Waiting = c; return;
-                    default: return;
-                }
-            }
-            r.Done._done = true;
+            if (!r.Body.MoveNext()) r.Done = true;
+            else if (r.Body.Current is WaitForSeconds w) r.WakeAt = _now + w._seconds;
         }
     }
 
@@ -335,22 +322,17 @@ namespace UnityEngine
         public static void Log(object message) => Logged?.Invoke(message?.ToString() ?? "Null");
     }
 
-    public class YieldInstruction
+    public sealed class Coroutine
     {
     }
 
-    public sealed class Coroutine : YieldInstruction
-    {
-        internal bool _done;
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float _seconds;
         public WaitForSeconds(float seconds) => _seconds = seconds;
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
     }
 }

@@ -138,14 +138,7 @@ namespace UnityEngine
         internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            var src = original as GameObject ?? (original as Component)?._go;
-            if (src == null)
-            {
-                var copy = (Object)Create(original.GetType());
-                Copy(original, copy, map, 0);
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            var src = original as GameObject ?? ((Component)original)._go;
             var root = CloneTree(src, map);
             foreach (var pair in map.ToArray())
                 if (pair.Key is Component c)

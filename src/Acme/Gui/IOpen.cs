@@ -1,7 +1,7 @@
 namespace Acme.Gui
 {
     /// <summary>
-    /// A popup that takes an argument; Open runs before the popup is shown and listened.
+    /// A popup that takes an argument; Open runs once the popup is shown, before it is listened.
     /// </summary>
     public interface IOpen<in T>
     {
