@@ -4,17 +4,14 @@ using System.Linq;
 using Acme.Advertising;
 using Acme.Advertising.Enums;
 using Acme.Market;
-using Obneria.Ui.Components;
-using Obneria.Ui.Map;
 using Play;
-using Plugins.Extensions.NGUI.Scripts.Interaction;
 using Plugins.Extensions.NGUI.Scripts.UI;
 using UnityEngine;
 using Xunit;
 
 namespace Obneria.Tests
 {
-    /// <summary>The map view built as its prefab holds it; a new player who finished the first room.</summary>
+    /// <summary>The map view as the host builds it from its prefab; a new player who finished the first room.</summary>
     public abstract class MapScene : Scene
     {
         protected readonly List<string> Log = new List<string>();
@@ -27,54 +24,16 @@ namespace Obneria.Tests
             base.Dispose();
         }
 
-        /// <summary>A map drawing: level slots in a row 200 apart, steps between neighbours, the man.</summary>
-        protected static MapDrawing Drawing(int slots)
-        {
-            var map = EngineHost.Load<MapDrawing>(EngineHost.Prefab("Map" + slots));
-            EngineHost.Load<UIPanel>(map.gameObject);
-            EngineHost.Load<UIScrollView>(map.gameObject);
-            var shadows = Enumerable.Range(0, slots).Select(i =>
-            {
-                var b = Part<WarShadowButton>(map, "slot" + i);
-                EngineHost.Load<UISprite>(b.gameObject);
-                b.transform.localPosition = new Vector3(0, 200 * i, 0);
-                return b;
-            }).ToArray();
-            EngineHost.Load<UICenterOnChild>(shadows[0].gameObject);
-            Set(map, "_warShadow", shadows);
-            foreach (var f in new[] { "_completed", "_lights", "_nextLevel", "_locksForPaywall" })
-                Parts(map, f, Enumerable.Range(0, slots).Select(i => f + i).ToArray());
-            Set(Get<AStar>(map, "_astar"), "_rows", new[] { new MapRoute { Levels = Enumerable.Range(0, slots).ToArray() } });
-            Set(map, "_stepsMan", Enumerable.Range(1, slots - 1).Select(i => new StepsMan
-                { From = i - 1, To = i, Steps = new[] { shadows[i - 1].gameObject, shadows[i].gameObject } }).ToArray());
-            return map;
-        }
-
-        protected void MapView(params MapDrawing[] maps)
-        {
-            var ui = View(w => w.MapUi);
-            Set(ui, "_maps", maps);
-            Set(ui, "_present", Buttons(ui, "present", "presentWaiting"));
-            Set(ui, "_achiv", Buttons(ui, "achiv", "achivFinished"));
-            Set(ui, "_startLevelButtons", Buttons(ui, "play", "paySilver", "payVideo"));
-            Set(ui, "_paywallAmountTooths", new[] { Part<UILabel>(ui, "price") });
-            Parts(ui, "_difficultyStarsOn", "on0", "on1", "on2");
-            Parts(ui, "_difficultyStarsOff", "off0", "off1", "off2");
-        }
-
-        static PushButton[] Buttons(Component owner, params string[] names) => names.Select(n => Part<PushButton>(owner, n)).ToArray();
-
         /// <summary>Boots a new player (tutorials off) who finishes the first room and comes to the map.</summary>
-        protected void ToMap(Action<Host> setup = null, params int[] maps)
+        protected void ToMap(Action<Host> setup = null)
         {
-            Start(setup, maps);
+            Start(setup);
             Game.Frames(3);
             EndRoom();
         }
 
-        protected void Start(Action<Host> setup = null, params int[] maps) => Boot(game =>
+        protected void Start(Action<Host> setup = null) => Boot(game =>
         {
-            MapView((maps.Length > 0 ? maps : new[] { 4 }).Select(Drawing).ToArray());
             PlayerPrefs.SetInt("ShowHelp", 0);
             setup?.Invoke(game);
         });
@@ -84,7 +43,7 @@ namespace Obneria.Tests
         {
             ToMap();
             Walk(1);
-            Click("play");
+            Click("_startLevelButtons0");
             EndRoom();
             Walk(2);
         }
@@ -100,7 +59,7 @@ namespace Obneria.Tests
 
         protected void Walk(int slot)
         {
-            Click("slot" + slot);
+            Click("_warShadow" + slot);
             Game.Frames(100);
         }
 
@@ -117,15 +76,15 @@ namespace Obneria.Tests
             ToMap();
             Assert.Equal("MapUi", Windows.Last());
             Assert.Equal("11", Text("_amountGoldenTooths"));
-            Assert.Equal(0.01f, Alpha("slot0"));
+            Assert.Equal(0.01f, Alpha("_warShadow0"));
             Assert.False(Shown("_completed0"));
-            Assert.Equal(0.1f, Alpha("slot1"));
+            Assert.Equal(0.1f, Alpha("_warShadow1"));
             Assert.True(Shown("_nextLevel1"));
-            Assert.Equal(1f, Alpha("slot2"));
-            Assert.True(Shown("presentWaiting") && !Shown("present"));
+            Assert.Equal(1f, Alpha("_warShadow2"));
+            Assert.True(Shown("_present1") && !Shown("_present0"));
             Assert.Equal("1", Text("_quantityFinishedAchievments"));
-            Assert.True(Shown("achivFinished") && !Shown("achiv"));
-            Assert.False(Shown("_startPanel") || Shown("_toothPanel") || Shown("_errorBuyPanel"));
+            Assert.True(Shown("_achiv1") && !Shown("_achiv0"));
+            Assert.False(Shown("_startPanel") || Shown("_toothPanel") || Shown("_errorBuyPanel") || Shown("_stairsPanel"));
             Assert.Equal(0, PlayerPrefs.GetInt("manpos", -1));
         }
 
@@ -137,23 +96,23 @@ namespace Obneria.Tests
             Assert.False(Shown("_startPanel"));
             Assert.Equal(0, PlayerPrefs.GetInt("manpos"));
 
-            Click("slot1");
+            Click("_warShadow1");
             Game.Frames(5);
             Assert.False(Shown("_startPanel"));
             Walk(0); // a new target mid-walk: the man turns back
             Assert.Equal("Level 1", Text("_levelName"));
             Assert.Equal("0", Text("_awardText"));
-            Assert.Equal(Host.Find("slot0").transform.position, Host.Find("_man").transform.position);
+            Assert.Equal(Host.Find("_warShadow0").transform.position, Host.Find("_man").transform.position);
             Click("_closeStartLevel");
             Assert.False(Shown("_startPanel"));
 
             Walk(1);
             Assert.Equal("Level 2", Text("_levelName"));
             Assert.Equal("2", Text("_awardText"));
-            Assert.True(Shown("on0") && !Shown("off0") && !Shown("on1") && Shown("off1"));
-            Assert.True(Shown("play") && !Shown("paySilver"));
+            Assert.True(Shown("_difficultyStarsOn0") && !Shown("_difficultyStarsOff0") && !Shown("_difficultyStarsOn1") && Shown("_difficultyStarsOff1"));
+            Assert.True(Shown("_startLevelButtons0") && !Shown("_startLevelButtons1"));
             Assert.Equal(1, PlayerPrefs.GetInt("manpos"));
-            Assert.Equal(Host.Find("slot1").transform.position, Host.Find("_man").transform.position);
+            Assert.Equal(Host.Find("_warShadow1").transform.position, Host.Find("_man").transform.position);
         }
 
         [Fact]
@@ -166,68 +125,70 @@ namespace Obneria.Tests
 
             EndRoom();
             Walk(1);
-            Click("play");
+            Click("_startLevelButtons0");
             Assert.Equal("Game", Windows.Last());
             Assert.Equal("Room1(Clone)", Game.Rooms.CurrentRoom.name);
         }
 
-        /// <summary>Two maps: the first holds level 0 and its stairs, the second levels 2 and 3.</summary>
-        static void Stairs(Host game) => Get<LevelsMap>(game.Settings, "_levelsMap").LevelsOnMap = new[] { 1, 2 };
-
         [Fact]
         public void StairsLeadToTheNextMapAndBack()
         {
-            ToMap(Stairs, 2, 3);
-            Walk(1);
+            ToMap(game => Get<List<LevelsMap.PaywallSettings>>(Get<LevelsMap>(game.Settings, "_levelsMap"), "_paywalls").Clear());
+            foreach (var level in new[] { 1, 2 })
+            {
+                Walk(level);
+                Click("_startLevelButtons0");
+                EndRoom();
+            }
+            Walk(3);
             Assert.True(Shown("_stairsPanel") && !Shown("_startPanel"));
             Click("_closeStairsButton");
             Assert.False(Shown("_stairsPanel"));
 
-            Click("slot0");
-            Walk(1);
+            Walk(3);
             Click("_stairsButton");
             Game.Frames(10);
             Assert.Equal(1, PlayerPrefs.GetInt("currentMap"));
-            Assert.Equal("Map3(Clone)", Host.Find("_man").transform.parent.name);
-            Assert.Equal(Host.Find("slot0").transform.position, Host.Find("_man").transform.position);
-            Assert.Equal(0.01f, Alpha("slot0"));
+            Assert.Equal("Map1(Clone)", Host.Find("_man").transform.parent.name);
+            Assert.Equal(Host.Find("_warShadow0").transform.position, Host.Find("_man").transform.position);
+            Assert.Equal(0.01f, Alpha("_warShadow0"));
             Assert.True(Shown("_nextLevel1"));
-            Restart(game => { Stairs(game); MapView(Drawing(2), Drawing(3)); });
-            Assert.Equal("Map3(Clone)", Host.Find("_man").transform.parent.name);
+            Restart();
+            Assert.Equal("Map1(Clone)", Host.Find("_man").transform.parent.name);
             Walk(1);
-            Assert.Equal("Level 3", Text("_levelName"));
+            Assert.Equal("Level 4", Text("_levelName"));
 
             Click("_closeStartLevel");
             Walk(0);
             Click("_stairsButton");
             Game.Frames(10);
             Assert.Equal(0, PlayerPrefs.GetInt("currentMap"));
-            Assert.Equal("Map2(Clone)", Host.Find("_man").transform.parent.name);
-            Assert.Equal(Host.Find("slot1").transform.position, Host.Find("_man").transform.position);
+            Assert.Equal("Map0(Clone)", Host.Find("_man").transform.parent.name);
+            Assert.Equal(Host.Find("_warShadow3").transform.position, Host.Find("_man").transform.position);
         }
 
         [Fact]
         public void PaidTeethStartTheWaitAndTheLevelOpensWhenItEnds()
         {
             AtPaywall();
-            Assert.True(Shown("paySilver") && !Shown("play") && !Shown("_timePanel") && Shown("_locksForPaywall0"));
-            Assert.Equal("5", Text("price"));
-            Assert.NotEqual(Color.red, Host.Find("price").GetComponent<UILabel>().color);
+            Assert.True(Shown("_startLevelButtons1") && !Shown("_startLevelButtons0") && !Shown("_timePanel") && Shown("_locksForPaywall0"));
+            Assert.Equal("5", Text("_paywallAmountTooths0"));
+            Assert.NotEqual(Color.red, Host.Find("_paywallAmountTooths0").GetComponent<UILabel>().color);
 
-            Click("paySilver");
+            Click("_startLevelButtons1");
             Game.Frames(2);
             Assert.Equal("8", Text("_amountGoldenTooths"));
-            Assert.True(Shown("payVideo") && Shown("_timePanel") && !Shown("paySilver"));
+            Assert.True(Shown("_startLevelButtons2") && Shown("_timePanel") && !Shown("_startLevelButtons1"));
             Assert.Matches("^(60 : 00|59 : [0-5][0-9])$", Text("_timeToOpenLevel"));
 
             var data = Resolve<Acme.DataService.Interfaces.IDataService>(); // an hour later
             var levels = data.GetObject<Obneria.Gameplay.Levels.GameLevels>("levels");
             levels.Paywalls[2].StartTime -= TimeSpan.TicksPerHour;
             data.SetObject("levels", levels);
-            Restart(game => MapView(Drawing(4)));
+            Restart();
             Walk(2);
-            Assert.True(Shown("play") && !Shown("payVideo") && !Shown("_timePanel") && !Shown("_locksForPaywall0"));
-            Click("play");
+            Assert.True(Shown("_startLevelButtons0") && !Shown("_startLevelButtons2") && !Shown("_timePanel") && !Shown("_locksForPaywall0"));
+            Click("_startLevelButtons0");
             Assert.Equal("Room2(Clone)", Game.Rooms.CurrentRoom.name);
         }
 
@@ -236,31 +197,31 @@ namespace Obneria.Tests
         {
             ToMap(game => { Paywall(game).Level = 1; Paywall(game).PriceInSilver.Amount = 12; });
             Walk(1);
-            Assert.Equal(Color.red, Host.Find("price").GetComponent<UILabel>().color);
-            Click("paySilver");
+            Assert.Equal(Color.red, Host.Find("_paywallAmountTooths0").GetComponent<UILabel>().color);
+            Click("_startLevelButtons1");
             Assert.Equal("11", Text("_amountGoldenTooths"));
-            Assert.True(Shown("paySilver") && !Shown("_timePanel"));
+            Assert.True(Shown("_startLevelButtons1") && !Shown("_timePanel"));
         }
 
         [Fact]
         public void AWatchedVideoCutsTheWaitByHalfAnHour()
         {
             AtPaywall();
-            Click("paySilver");
+            Click("_startLevelButtons1");
             PaidAdvertise.SetOutcome(Advertise.Chance, AdvertiseResult.Error);
-            Click("payVideo");
+            Click("_startLevelButtons2");
             Assert.Equal("Loading...", Text("_textOnButtonSkipVideo"));
             Game.Frames(3);
             Assert.Equal("Skip with a video", Text("_textOnButtonSkipVideo"));
             Assert.Matches("^(60 : 00|59 : [0-5][0-9])$", Text("_timeToOpenLevel"));
 
             PaidAdvertise.SetOutcome(Advertise.Chance, null);
-            Click("payVideo");
+            Click("_startLevelButtons2");
             Game.Frames(3);
             Assert.Matches("^(30 : 00|29 : [0-5][0-9])$", Text("_timeToOpenLevel"));
-            Click("payVideo");
+            Click("_startLevelButtons2");
             Game.Frames(3);
-            Assert.True(Shown("play") && !Shown("_timePanel") && !Shown("_locksForPaywall0"));
+            Assert.True(Shown("_startLevelButtons0") && !Shown("_timePanel") && !Shown("_locksForPaywall0"));
             Assert.Equal("8", Text("_amountGoldenTooths"));
         }
 

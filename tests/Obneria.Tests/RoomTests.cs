@@ -25,19 +25,12 @@ namespace Obneria.Tests
 
         StackContainer Backpack => Resolve<StackContainer>();
 
-        /// <summary>Boots with the game screen's three backpack cells (cell i's button is "cell" + i) and the room.</summary>
+        /// <summary>Boots with the room; the game screen's backpack cell i is "_cells" + i, its button "_cells" + i + "/_button".</summary>
         int Boot(Action<RoomScene> build, Action<Host> more = null)
         {
             var index = 0;
             Boot(game =>
             {
-                var view = View(w => w.Game);
-                Set(view, "_cells", Enumerable.Range(0, 3).Select(i =>
-                {
-                    var cell = Part<Ui.Cell>(view, "Cell" + i);
-                    Set(cell, "_button", Part<PushButton>(cell, "cell" + i));
-                    return cell;
-                }).ToArray());
                 var room = Host.Room("Room");
                 build(room);
                 index = AddRoom(room);
@@ -73,7 +66,7 @@ namespace Obneria.Tests
             return go;
         }
 
-        static Ui.Cell Cell(int i) => Host.Find("Cell" + i).GetComponent<Ui.Cell>();
+        static Ui.Cell Cell(int i) => Host.Find("_cells" + i).GetComponent<Ui.Cell>();
 
         static bool Shown(Ui.Cell cell, string part) => Get<UISprite>(cell, part).gameObject.activeSelf;
 
@@ -155,12 +148,12 @@ namespace Obneria.Tests
             }));
             Tap(0, 0);
             Tap(2, 0);
-            Assert.False(Game.Click("cell2"));
+            Assert.False(Game.Click("_cells2/_button"));
 
-            Click("cell1");
+            Click("_cells1/_button");
             Assert.True(Shown(Cell(1), "_mark"));
-            Click("cell0");
-            Click("cell0");
+            Click("_cells0/_button");
+            Click("_cells0/_button");
             Assert.Equal(Backpack.Container.Cells[0], Backpack.Selected());
             Assert.True(Shown(Cell(0), "_mark"));
             Assert.False(Shown(Cell(1), "_mark"));
@@ -186,7 +179,7 @@ namespace Obneria.Tests
             Tap(2, 0);
             Assert.Equal(0, opened());
 
-            Click("cell0");
+            Click("_cells0/_button");
             Tap(2, 0);
             Assert.Equal(1, opened());
             Assert.Equal(0, Backpack.Count(Key));
@@ -199,7 +192,7 @@ namespace Obneria.Tests
 
             Tap(-2, 0);
             Assert.Equal(0, boxKey);
-            Click("cell0");
+            Click("_cells0/_button");
             Tap(-2, 0);
             Assert.Equal(1, boxKey);
             Assert.Equal(0, Backpack.Count(Key));
@@ -257,9 +250,9 @@ namespace Obneria.Tests
             Tap(0, 0);
             Tap(2, 0);
 
-            Click("cell1");
+            Click("_cells1/_button");
             Assert.Equal(1, Backpack.Count(Stick));
-            Click("cell0");
+            Click("_cells0/_button");
             Assert.Equal(0, Backpack.Count(Stick) + Backpack.Count(Blade));
             Assert.Equal(1, Backpack.Count(Knife));
             Assert.True(Backpack.Container.Cells[0].Contains(Knife));

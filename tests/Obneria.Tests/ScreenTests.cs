@@ -165,7 +165,7 @@ namespace Obneria.Tests
         public void SkipByVideoCountsTheRoomSkippedOnlyWhenTheVideoWasWatched()
         {
             Start();
-            Enter(2);
+            Enter(Get<Settings.RoomsData>(Game.Settings, "_roomsData").GetLastLevel());
             Click("_pause");
             Assert.Equal("Last level", Text("_skipText"));
             Click("_skip");

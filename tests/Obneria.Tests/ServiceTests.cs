@@ -3,89 +3,62 @@ using System.Linq;
 using Acme.Advertising;
 using Acme.Advertising.Enums;
 using Acme.DataService.Interfaces;
-using Obneria.Ui.Components;
-using Obneria.Ui.Map.Achivs;
 using Obneria.Ui.Map.Present;
 using Obneria.Ux.Map.DailyPresents;
 using Play;
 using Plugins.Extensions.NGUI.Scripts.UI;
-using UnityEngine;
 using Xunit;
 
 namespace Obneria.Tests
 {
     public class ServiceTests : MapScene
     {
-        /// <summary>The present popup's parts: seven day cells, boxes and the labels on its buttons.</summary>
-        void PresentView()
-        {
-            var ui = View(w => w.Present);
-            Set(ui, "_presentses", Enumerable.Range(1, 7).Select(d =>
-            {
-                var day = Part<Presents>(ui, "day" + d);
-                Parts(day, "_prize", "closed" + d, "open" + d);
-                return day;
-            }).ToArray());
-            Parts(ui, "_presentBox", "box", "bigBox");
-            Parts(ui, "_openBox", "openBox", "openBigBox");
-            Part<UILabel>(Get<PushButton>(ui, "_presentBoxButton"), "boxLabel");
-            Part<UILabel>(Get<PushButton>(ui, "_collectButton"), "collectLabel");
-        }
-
-        void AchivView()
-        {
-            var row = Get<Achievment>(View(w => w.Achiv), "_achievmentPrefab");
-            row.transform.SetParent(null, false); // a prefab of its own
-            Parts(row, "_emptyStar", "empty0", "empty1", "empty2");
-            Parts(row, "_fillStar", "fill0", "fill1", "fill2");
-        }
-
         void Claim(string day)
         {
-            Click("presentWaiting");
+            Click("_present1");
             Click(day);
-            Assert.True(Shown("box") && !Shown("bigBox") && !Shown(day));
+            Assert.True(Shown("_presentBox0") && !Shown("_presentBox1") && !Shown(day));
             Click("_presentBoxButton");
-            Assert.Equal("Loading...", Text("boxLabel"));
+            Assert.Equal("Loading...", Text("_presentBoxButton/Label"));
             Game.Frames(3);
-            Assert.True(Shown("openBox"));
+            Assert.True(Shown("_openBox0"));
         }
 
         [Fact]
         public void DailyPresentPaysOnceADayFromTheCollectScreen()
         {
-            ToMap(game => PresentView());
-            Click("presentWaiting");
+            ToMap();
+            Click("_present1");
             Assert.Equal("Present", Windows.Last());
             Assert.True(Shown("_takeButton"));
             Click("_closePresent");
-            Click("slot1");
+            Click("_warShadow1");
             Game.Frames(5);
-            Click("presentWaiting");
+            Click("_present1");
             Game.Frames(100); // the man's arrival closes the popup too
             Assert.False(Shown("Present(Clone)"));
             Assert.True(Shown("_startPanel"));
             Assert.Equal("11", Text("_amountGoldenTooths"));
 
-            Claim("day1");
-            Assert.Equal("Take 5", Text("collectLabel"));
+            Claim("_presentses0");
+            Assert.Equal("Take 5", Text("_collectButton/Label"));
             Click("_collectButton");
             Assert.False(Shown("Present(Clone)"));
             Assert.Equal("16", Text("_amountGoldenTooths"));
-            Assert.True(Shown("present") && !Shown("presentWaiting"));
+            Assert.True(Shown("_present0") && !Shown("_present1"));
 
             var data = Resolve<IDataService>(); // a day later
             var prize = data.GetObject<DataPresent>("DailyPrize");
             prize.Time -= TimeSpan.TicksPerHour * 25;
             data.SetObject("DailyPrize", prize);
-            Restart(game => { MapView(Drawing(4)); PresentView(); });
-            Claim("day2");
-            Assert.Equal("Take 6", Text("collectLabel"));
+            Restart();
+            Claim("_presentses1");
+            Assert.Equal("Take 6", Text("_collectButton/Label"));
             Click("_collectButton");
             Assert.Equal("22", Text("_amountGoldenTooths"));
-            Click("present");
+            Click("_present0");
             Assert.False(Shown("_takeButton"));
-            Assert.Matches("^2[34]   [0-5][0-9]$", Get<UILabel>(Host.Find("day3").GetComponent<Presents>(), "_dayText").text);
+            Assert.Matches("^2[34]   [0-5][0-9]$", Get<UILabel>(Host.Find("_presentses2").GetComponent<Presents>(), "_dayText").text);
         }
 
         [Fact]
@@ -93,37 +66,36 @@ namespace Obneria.Tests
         {
             ToMap(game =>
             {
-                AchivView();
                 var quests = Get<Acme.Quests.QuestsDatabase>(game.Settings, "_questsDatabase").GetAll();
                 quests[1].Conditions[0].Value = 1;
                 quests[2].Conditions[0].Value = 2;
             });
             Assert.Equal("2", Text("_quantityFinishedAchievments"));
-            Click("achivFinished");
+            Click("_achiv1");
             Assert.Equal("Achiv", Windows.Last());
             Assert.Equal("1 / 1", Text("_progress"));
             Assert.Equal("Take 1", Text("_takeLabel"));
             Click("_takeButton");
             Assert.Equal("12", Text("_amountGoldenTooths"));
             Assert.Equal("1 / 1", Text("_progress"));
-            Assert.True(Shown("_takeButton") && Shown("fill0") && Shown("empty1"));
+            Assert.True(Shown("_takeButton") && Shown("_fillStar0") && Shown("_emptyStar1"));
             Click("_takeButton");
             Assert.Equal("14", Text("_amountGoldenTooths"));
             Assert.Equal("1 / 2", Text("_progress"));
-            Assert.True(!Shown("_takeButton") && Shown("fill1") && Shown("empty2"));
+            Assert.True(!Shown("_takeButton") && Shown("_fillStar1") && Shown("_emptyStar2"));
 
             Click("_closeAchiv");
             Assert.False(Shown("Achiv(Clone)"));
-            Assert.True(Shown("achiv") && !Shown("achivFinished"));
+            Assert.True(Shown("_achiv0") && !Shown("_achiv1"));
             Walk(1);
-            Click("play");
+            Click("_startLevelButtons0");
             EndRoom();
             Assert.Equal("1", Text("_quantityFinishedAchievments"));
-            Click("achivFinished");
+            Click("_achiv1");
             Click("_takeButton");
             Assert.Equal("19", Text("_amountGoldenTooths"));
             Assert.Equal("Complete", Text("_progress"));
-            Assert.True(!Shown("_takeButton") && Shown("fill2"));
+            Assert.True(!Shown("_takeButton") && Shown("_fillStar2"));
         }
 
         [Fact]
@@ -131,10 +103,10 @@ namespace Obneria.Tests
         {
             ToMap();
             Walk(1);
-            Click("play");
+            Click("_startLevelButtons0");
             EndRoom();
             Assert.Equal("2", Text("_quantityFinishedAchievments"));
-            Restart(game => MapView(Drawing(4)));
+            Restart();
             Assert.Equal(new[] { "MapUi" }, Windows);
             Assert.Equal("2", Text("_quantityFinishedAchievments"));
         }
@@ -150,7 +122,7 @@ namespace Obneria.Tests
         [Fact]
         public void ChanceAdsNotWatchedToTheEndPayNothing()
         {
-            ToMap(game => PresentView());
+            ToMap();
             Click("_leftPlus");
             foreach (var result in new[] { AdvertiseResult.Error, AdvertiseResult.Closed, AdvertiseResult.Shown, AdvertiseResult.Clicked })
             {
@@ -161,7 +133,7 @@ namespace Obneria.Tests
                 Assert.Equal("11", Text("_amountGoldenTooths"));
             }
             Click("_closeToothPanel");
-            Claim("day1"); // the present pays whatever the ad reports
+            Claim("_presentses0"); // the present pays whatever the ad reports
             Click("_collectButton");
             Assert.Equal("16", Text("_amountGoldenTooths"));
         }
@@ -175,11 +147,11 @@ namespace Obneria.Tests
             Game.Frames(3);
             Click("_closeToothPanel");
             Walk(1);
-            Restart(game => MapView(Drawing(4)));
+            Restart();
             Assert.Equal(new[] { "MapUi" }, Windows);
             Assert.Equal("16", Text("_amountGoldenTooths"));
             Assert.True(Shown("_nextLevel1") && !Shown("_nextLevel2"));
-            Assert.Equal(Host.Find("slot1").transform.position, Host.Find("_man").transform.position);
+            Assert.Equal(Host.Find("_warShadow1").transform.position, Host.Find("_man").transform.position);
         }
 
         [Fact]
@@ -189,7 +161,7 @@ namespace Obneria.Tests
             Game.Frames(3);
             EndRoom();
             Walk(1);
-            Click("play");
+            Click("_startLevelButtons0");
             var sent = Log.Where(l => l.StartsWith("AndroidJavaClass com.acme.sdk.Analytics.Send(")).Select(l => l.Substring(45)).ToArray();
             Assert.Equal(5, sent.Length);
             Assert.Equal("MENU.click.first, {\"btn_new\": \"Click New Game\"})", sent[0]);
