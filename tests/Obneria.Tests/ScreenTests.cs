@@ -280,6 +280,7 @@ namespace Obneria.Tests
             Click("_getTip");
             Game.Frames(1);
             Assert.True(Shown("_tipTextObject"));
+            Assert.Equal("Look under the table.", Text("_tipText"));
             Click("_arrowRight");
             Assert.Equal("Hint #2", Text("_getTipNumber"));
             Click("_closeButton");
@@ -288,6 +289,13 @@ namespace Obneria.Tests
 
             Click("_tips");
             Assert.Equal("Hint #2", Text("_getTipNumber"));
+            Click("_getTip");
+            Game.Frames(1);
+            Assert.Equal("The code is on the wall.", Text("_tipText"));
+            Click("_arrowRight");
+            Click("_getTip");
+            Game.Frames(1);
+            Assert.Equal("The last digit is under the lamp.", Text("_tipText"));
             Click("_closeButton");
             Enter(2);
             Click("_tips");
