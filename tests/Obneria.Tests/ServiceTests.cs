@@ -112,11 +112,20 @@ namespace Obneria.Tests
         }
 
         [Fact]
-        public void OffAndroidTheLevelReminderIsNeitherSentNorCancelled()
+        public void TheLevelReminderIsScheduledWhenARoomLoadsAndCancelledWhenItIsDone()
         {
-            ToMap();
-            Assert.Equal("MapUi", Windows.Last());
-            Assert.DoesNotContain(Log, l => l.Contains("PushManager"));
+            static long Delay() => 41 * 3600 - (long)DateTime.Now.TimeOfDay.TotalSeconds; // seconds to 17:00 tomorrow
+            var before = Delay();
+            Start();
+            Game.Frames(3);
+            var after = Delay();
+            var push = Assert.Single(Log, l => l.Contains("PushManager"));
+            var delay = long.Parse(push.Split('(', ',')[2]);
+            Assert.InRange(delay, after, before);
+            Assert.Equal($"AndroidJavaClass com.acme.sdk.push.PushManager.StartPush(1, {delay}, A door is waiting, Come back and open the next room!)", push);
+
+            EndRoom();
+            Assert.Equal("AndroidJavaClass com.acme.sdk.push.PushManager.StopPush(1)", Log.Last(l => l.Contains("PushManager")));
         }
 
         [Fact]

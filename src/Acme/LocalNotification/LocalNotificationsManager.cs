@@ -1,8 +1,9 @@
 namespace Acme.LocalNotification
 {
     /// <summary>
-    /// The reminder to come back and play. Only Android builds have a notification service, so
-    /// elsewhere both calls do nothing.
+    /// The reminder to come back and play, through the phone's notification service. Only Android
+    /// builds (UNITY_ANDROID, which the game's build defines) have one; elsewhere both calls do
+    /// nothing.
     /// </summary>
     public class LocalNotificationsManager
     {
