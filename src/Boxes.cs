@@ -83,9 +83,12 @@ public class Boxes : MonoBehaviour
             _correct[i] = _correctSequence[i] - '0';
         }
         
-        // The answer slots start at 0, so a sequence made only of zeros can match before any
-        // click.
+        // The answer slots start empty (-1, which no box has), so only clicked boxes can match.
         _answers = new int[12];
+        for (int i = 0; i < _answers.Length; i++)
+        {
+            _answers[i] = -1;
+        }
         _cursor = 0;
     }
 }

@@ -540,18 +540,18 @@ namespace Obneria.Tests
         {
             var boxes = Play<Boxes>((p, room) =>
             {
-                Set(p, "_correctSequence", "31");
-                for (var i = 0; i < 4; i++) At<QuestButton>(room, "box" + i, i - 1.5f, 2);
+                Set(p, "_correctSequence", "0132");
+                for (var i = 0; i < 5; i++) At<QuestButton>(room, "box" + i, i - 2f, 2);
             });
-            for (var i = 0; i < 4; i++)
+            for (var i = 0; i < 5; i++)
             {
                 var box = i;
                 OnTap("box" + i, () => boxes.OpenBox(box));
             }
             var opened = Count(boxes, "_event");
-            foreach (var i in new[] { 1, 3, 2, 3 }) Tap(i - 1.5f, 2);
+            foreach (var i in new[] { 1, 3, 2, 0, 1, 3, 3 }) Tap(i - 2f, 2); // box 0 never came first, then a wrong last box
             Assert.Equal(0, opened());
-            Tap(1 - 1.5f, 2);
+            foreach (var i in new[] { 0, 1, 3, 2 }) Tap(i - 2f, 2);
             Assert.Equal(1, opened());
         }
 
