@@ -101,7 +101,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static void OpenURL(string url) { }
+        public static void OpenURL(string url) => Debug.Log($"Application.OpenURL({url})");
     }
 
     // The phone's Java side: the call is logged and nothing else happens.

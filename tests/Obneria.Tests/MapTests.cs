@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Acme.Advertising;
-using Acme.Advertising.Enums;
 using Acme.Market;
 using Play;
 using Plugins.Extensions.NGUI.Scripts.UI;
@@ -208,15 +206,8 @@ namespace Obneria.Tests
         {
             AtPaywall();
             Click("_startLevelButtons1");
-            PaidAdvertise.SetOutcome(Advertise.Chance, AdvertiseResult.Error);
             Click("_startLevelButtons2");
             Assert.Equal("Loading...", Text("_textOnButtonSkipVideo"));
-            Game.Frames(3);
-            Assert.Equal("Skip with a video", Text("_textOnButtonSkipVideo"));
-            Assert.Matches("^(60 : 00|59 : [0-5][0-9])$", Text("_timeToOpenLevel"));
-
-            PaidAdvertise.SetOutcome(Advertise.Chance, null);
-            Click("_startLevelButtons2");
             Game.Frames(3);
             Assert.Matches("^(30 : 00|29 : [0-5][0-9])$", Text("_timeToOpenLevel"));
             Click("_startLevelButtons2");

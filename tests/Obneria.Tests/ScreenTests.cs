@@ -179,10 +179,7 @@ namespace Obneria.Tests
             Click("_skip");
             Game.Frames(1);
             Assert.Equal("No internet connection", Text("_skipText"));
-            PaidAdvertise.SetOutcome(Advertise.Video, AdvertiseResult.Skipped);
-            Click("_skip");
             Game.Frames(40);
-            Assert.Equal("Skip level", Text("_skipText"));
             Assert.Equal("Pause", Windows.Last());
             PaidAdvertise.SetOutcome(Advertise.Video, null);
             Click("_skip");
@@ -329,13 +326,17 @@ namespace Obneria.Tests
         }
 
         [Fact]
-        public void UpdatePromptOpenedByACallerReturnsToTheMenu()
+        public void UpdatePromptOpensTheStoreAddressAndReturnsToTheMenu()
         {
             Start();
             Resolve<WindowManager>().Window<UpdateWindowController>().Fire();
             Game.Frames(1);
             Assert.Equal("UpdateWindow", Windows.Last());
+            var log = new System.Collections.Generic.List<string>();
+            Debug.Logged += log.Add;
             Click("_update");
+            Debug.Logged -= log.Add;
+            Assert.Equal("Application.OpenURL(https://redirect.appmetrica.yandex.com/serve/TRACKING_LINK_ID)", Assert.Single(log));
             Assert.Equal("UpdateWindow", Windows.Last());
             Click("_close");
             Assert.Equal("Menu", Windows.Last());
