@@ -144,11 +144,7 @@ namespace Obneria.Tests
             Assert.False(Shown("_stairsPanel"));
 
             Walk(3);
-            Click("_stairsButton");
-            Game.Frames(10);
-            Assert.Equal(1, PlayerPrefs.GetInt("currentMap"));
-            Assert.Equal("Map1(Clone)", Host.Find("_man").transform.parent.name);
-            Assert.Equal(Host.Find("_warShadow0").transform.position, Host.Find("_man").transform.position);
+            TakeStairs(1, "_warShadow0");
             Assert.Equal(0.01f, Alpha("_warShadow0"));
             Assert.True(Shown("_nextLevel1"));
             Restart();
@@ -158,11 +154,17 @@ namespace Obneria.Tests
 
             Click("_closeStartLevel");
             Walk(0);
+            TakeStairs(0, "_warShadow3");
+        }
+
+        /// <summary>Go on the stairs panel: the map saved and on screen, the man on its stairs slot.</summary>
+        void TakeStairs(int map, string slot)
+        {
             Click("_stairsButton");
             Game.Frames(10);
-            Assert.Equal(0, PlayerPrefs.GetInt("currentMap"));
-            Assert.Equal("Map0(Clone)", Host.Find("_man").transform.parent.name);
-            Assert.Equal(Host.Find("_warShadow3").transform.position, Host.Find("_man").transform.position);
+            Assert.Equal(map, PlayerPrefs.GetInt("currentMap"));
+            Assert.Equal($"Map{map}(Clone)", Host.Find("_man").transform.parent.name);
+            Assert.Equal(Host.Find(slot).transform.position, Host.Find("_man").transform.position);
         }
 
         [Fact]

@@ -274,10 +274,8 @@ namespace Obneria.Tests
             Assert.Equal("Hint #1", Text("_getTipNumber"));
             Click("_arrowRight");
             Assert.Equal("Hint #1", Text("_getTipNumber"));
-            Click("_getTip");
-            Game.Frames(1);
+            Assert.Equal("Look under the table.", Hint());
             Assert.True(Shown("_tipTextObject"));
-            Assert.Equal("Look under the table.", Text("_tipText"));
             Click("_arrowRight");
             Assert.Equal("Hint #2", Text("_getTipNumber"));
             Click("_closeButton");
@@ -286,17 +284,20 @@ namespace Obneria.Tests
 
             Click("_tips");
             Assert.Equal("Hint #2", Text("_getTipNumber"));
-            Click("_getTip");
-            Game.Frames(1);
-            Assert.Equal("The code is on the wall.", Text("_tipText"));
+            Assert.Equal("The code is on the wall.", Hint());
             Click("_arrowRight");
-            Click("_getTip");
-            Game.Frames(1);
-            Assert.Equal("The last digit is under the lamp.", Text("_tipText"));
+            Assert.Equal("The last digit is under the lamp.", Hint());
             Click("_closeButton");
             Enter(2);
             Click("_tips");
             Assert.Equal("Hint #1", Text("_getTipNumber"));
+
+            string Hint()
+            {
+                Click("_getTip");
+                Game.Frames(1);
+                return Text("_tipText");
+            }
         }
 
         [Fact]
