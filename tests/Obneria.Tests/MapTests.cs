@@ -83,6 +83,8 @@ namespace Obneria.Tests
             Assert.Equal("1", Text("_quantityFinishedAchievments"));
             Assert.True(Shown("_achiv1") && !Shown("_achiv0"));
             Assert.False(Shown("_startPanel") || Shown("_toothPanel") || Shown("_errorBuyPanel") || Shown("_stairsPanel"));
+            Assert.All(new[] { "_stairsButton", "_closeStairsButton", "_startLevelButtons0", "_startLevelButtons1", "_startLevelButtons2",
+                "_closeStartLevel", "_showVideo", "_visitShop", "_closeToothPanel" }, button => Assert.False(Game.Click(button), button));
             Assert.Equal(0, PlayerPrefs.GetInt("manpos", -1));
         }
 
