@@ -169,6 +169,26 @@ namespace Obneria.Tests
         }
 
         [Fact]
+        public void PlumberWaterThatRunsRoundARingStopsAtTheSource()
+        {
+            Open<PlumberSettings>(PuzzleTypes.PlumberLockController, Dialogs.PlumberLock, "", w => { }, s =>
+            {
+                s.FieldSize = 3;
+                s.WinPath = new[] { (0, 0), (1, 0), (1, 1), (0, 1) }.Select(c => new PlumberWinPath { XplaceCell = c.Item1, YplaceCell = c.Item2, Figure = 1 }).ToArray();
+            }, (opener, s) => opener.OpenPlumberPuzzle(s));
+            var cells = Get<ButtonPlumber[,]>(Shown<PlumberLock>(), "_cells");
+
+            var ring = System.Threading.Tasks.Task.Run(() =>
+            {
+                foreach (var (x, y, openings) in new[] { (1, 0, new[] { 0, 0, 1, 1 }), (1, 1, new[] { 1, 0, 0, 1 }), (0, 1, new[] { 1, 1, 0, 0 }) })
+                    while (!cells[x, y].GetType().SequenceEqual(openings)) Tap(cells[x, y]);
+            });
+            Assert.True(ring.Wait(10000), "the water runs round the ring for ever");
+            Assert.Equal(0, _unlocked());
+            Assert.NotNull(Host.Find("PlumberLock(Clone)"));
+        }
+
+        [Fact]
         public void BlocksStuckKeyStaysAndSlidesOutOnceTheWayIsFree()
         {
             Open<BlocksSettings>(PuzzleTypes.BlocksLockController, Dialogs.BlocksLock, "", w => { }, s =>

@@ -91,7 +91,8 @@ namespace Obneria.Puzzles.Controllers
             Point finish = new Point(_view.Settings.FieldSize - 1, _view.Settings.FieldSize - 1);
             bool check = true;
 
-            // Stops at the finish or when NextCell finds no exit (X == -1).
+            // Stops at the finish, when NextCell finds no exit (X == -1), or when the path comes back
+            // to the source: each pipe has two openings, so a ring can only close there.
             while (check && (current.X != finish.X || current.Y != finish.Y))
             {
                 prev2.X = prev1.X;
@@ -101,7 +102,7 @@ namespace Obneria.Puzzles.Controllers
                 // The exclusion point is prev2, the point stored two steps back on the path, not
                 // the cell just left.
                 current = NextCell(current, prev2);
-                check = current.X != -1;
+                check = current.X != -1 && (current.X != 0 || current.Y != 0);
                 if (check)
                 {
                     D.Log("Fill", current.X, current.Y);
