@@ -241,7 +241,11 @@ namespace Obneria.Tests
             Seconds(0.5f);
             Assert.Equal(1, correct());
             Assert.Equal(0, won());
+            Tap(chains[0]);
+            Seconds(0.5f);
             Tap(chains[1]);
+            Seconds(0.5f);
+            Tap(chains[0]);
             Seconds(0.5f);
             Assert.Equal(1, won());
             Assert.Equal(1, correct());
@@ -283,6 +287,9 @@ namespace Obneria.Tests
                 Set(p, "_timeUp", 0.5f);
             });
             var hit = Count(knife, "_vaseEvent");
+            knife.MoveDown();
+            Seconds(1);
+            Assert.Equal(0, hit());
             knife.MoveDown();
             Seconds(0.25f);
             knife.MoveDown();
@@ -348,6 +355,7 @@ namespace Obneria.Tests
             Assert.True(Lit(1));
             pedestals.ClickPedestal(0);
             pedestals.SelectWeight(0);
+            pedestals.ClickPedestal(0);
             pedestals.ClickPedestal(1);
             Seconds(0.5f);
             Assert.Equal(new[] { 0, 1 }, new[] { Level(0), Level(1) });

@@ -20,6 +20,8 @@ namespace Obneria.Puzzles.InternalPuzzles
     private Vector3 _startPosition;
     private bool _isMoved;
 
+    public bool IsMoved => _isMoved;
+
     private System.Action<int> _pressChain;
     private System.Action<int> _changeState;
 
@@ -56,6 +58,8 @@ namespace Obneria.Puzzles.InternalPuzzles
 
     public void StartMoved()
     {
+      // A chain still moving from an earlier press turns back from where it is.
+      transform.DOKill();
       _isMoved = true;
       if (Dropped)
       {
@@ -68,7 +72,7 @@ namespace Obneria.Puzzles.InternalPuzzles
         _additionalPressEvent?.Invoke();
       }
       // Dropped flips at the start of the move, so the owner sees the new state even while the
-      // tween is still running.
+      // tween is still running; its win check waits until no chain moves.
       Dropped = !Dropped;
     }
 

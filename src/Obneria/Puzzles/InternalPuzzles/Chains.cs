@@ -56,7 +56,7 @@ namespace Obneria.Puzzles.InternalPuzzles
       // soon as the last chain lands.
       for (int i = 0; i < _chains.Length; i++)
       {
-        if (!_chains[i].Dropped)
+        if (!_chains[i].Dropped || _chains[i].IsMoved)
         {
           return;
         }

@@ -56,13 +56,12 @@ namespace Obneria.Puzzles.InternalPuzzles
 
 		private void OnEndDown()
 		{
-			// _isAlreadyVase is set after any drop, so only a hit on the very first drop can fire
-			// the event.
+			// _isAlreadyVase is set by the first hit, so later drops can't fire the event again.
 			if (_isVase && !_isAlreadyVase)
 			{
 				_vaseEvent.Invoke();
+				_isAlreadyVase = true;
 			}
-			_isAlreadyVase = true;
 			transform.DOMove(_startCoords, _timeUp).OnComplete(EndMoving);
 		}
 

@@ -148,9 +148,9 @@ namespace Obneria.Puzzles.InternalPuzzles
 				return;
 			}
 
-			// Only a weight still in its start slot can be placed; weights already on a pedestal
-			// move only by swapping.
-			if (_posWeights[_selectedWeight] == -1)
+			// Only a weight still in its start slot can be placed, on a pedestal that holds none;
+			// weights already on a pedestal move only by swapping.
+			if (_posWeights[_selectedWeight] == -1 && GetWeightOnPedestal(index) == 0)
 			{
 				_posWeights[_selectedWeight] = index;
 
