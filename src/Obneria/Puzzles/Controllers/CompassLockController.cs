@@ -125,11 +125,12 @@ namespace Obneria.Puzzles.Controllers
 
         /// <summary>
         /// The current point goes back to the start so the next move is checked for being a
-        /// neighbour of the start. _currentCode is not cleared here.
+        /// neighbour of the start, and the code starts again from it.
         /// </summary>
         public void ResetPuzzle()
         {
             _lock.Reset();
+            _currentCode = string.Empty;
             _currentPoint = _view.StartPoint;
             _view.ResetBall();
         }

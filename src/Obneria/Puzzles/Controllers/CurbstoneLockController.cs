@@ -106,10 +106,8 @@ namespace Obneria.Puzzles.Controllers
                 _currentCode = _currentCode.Remove(0, _currentCode.Length - _lock.Password.Length + 1);
             }
 
-            // Shows the buffer before the new digit is appended, so the displayed queue lags by
-            // one digit.
-            _view.SetQueue(_currentCode, Color.black);
             _currentCode += digit;
+            _view.SetQueue(_currentCode, Color.black);
             D.Log("currentQueue", _currentCode);
             D.Log("currentPass", _lock.Password);
             if (!_lock.CheckPassword(_currentCode))
