@@ -199,7 +199,7 @@ namespace Obneria.Tests
         }
 
         [Fact]
-        public void DraggedItemOpensItsTargetAndAStillPressPicksItUp()
+        public void DraggedItemOpensItsTargetUnlessLockedAndAStillPressPicksItUp()
         {
             Enter(Boot(room =>
             {
@@ -212,6 +212,17 @@ namespace Obneria.Tests
             }));
             var opened = Count(InRoom<ItemInput>("Hole"), "_event");
             Vector2 Screen(float x, float y) => Camera.main.WorldToScreenPoint(new Vector3(x, y));
+
+            InRoom<ItemInstance>("Blade").SetLocked(true);
+            EngineHost.PointerDown(Screen(0, 0));
+            Game.Frames(1);
+            EngineHost.PointerMove(Screen(3, 0));
+            Game.Frames(3);
+            EngineHost.PointerUp(Screen(3, 0));
+            Game.Frames(1);
+            Assert.Equal(0, opened());
+            Assert.True(InRoom<ItemInstance>("Blade").gameObject.activeSelf);
+            InRoom<ItemInstance>("Blade").SetLocked(false);
 
             EngineHost.PointerDown(Screen(0, 0));
             Game.Frames(1);

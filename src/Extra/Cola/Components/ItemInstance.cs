@@ -144,7 +144,7 @@ namespace Extra.Cola.Components
 
         private void OnMouseDown()
         {
-            if (!_enableDragAndDrop)
+            if (!_enableDragAndDrop || _locked)
                 return;
 
             _mousePosOnClick = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
