@@ -132,9 +132,12 @@ namespace Obneria.Tests
             Tap(2, 0);
             Assert.Equal(2, Backpack.Container.Cells[0].Quantity);
 
+            var changes = 0;
+            Backpack.Listen(() => changes++);
             Game.Rooms.LoadCurrentLevel();
             Game.Frames(1);
             Assert.Equal(0, Backpack.Count(Key));
+            Assert.Equal(1, changes);
             Assert.True(InRoom<ItemInstance>("Key").gameObject.activeSelf);
         }
 

@@ -188,6 +188,8 @@ namespace Extra.Backpack.Controllers
 
                 Deselect();
             }
+
+            Container.Fire();
         }
     }
 }
