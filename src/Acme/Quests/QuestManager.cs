@@ -96,16 +96,16 @@ namespace Acme.Quests
         /// </summary>
         private bool IsComplete([NotNull] QuestEntry instance)
         {
+            if (instance.State == QuestState.Done)
+            {
+                return false;
+            }
+
             var quest = _db.Get(instance.Uid);
 
             if (quest == null)
             {
                 return true;
-            }
-
-            if (instance.State == QuestState.Done)
-            {
-                return false;
             }
             
             foreach (var condition in quest.Conditions)
