@@ -70,6 +70,7 @@ namespace Extra.Backpack.Controllers
                 }
             }
 
+            Container.Fire();
             return false;
         }
 
