@@ -43,8 +43,8 @@ namespace Extra.Cola.Components
         public int Count
         {
             get { return _currentCount; }
-            // Clamped to 0.._neededQuantity, so with -1 the upper bound is below the lower one.
-            set { _currentCount = Mathf.Clamp(value, 0, _neededQuantity); }
+            // Clamped to 0.._neededQuantity; -1 sets no upper bound.
+            set { _currentCount = Mathf.Clamp(value, 0, _neededQuantity == -1 ? int.MaxValue : _neededQuantity); }
         }
 
         public bool IsFull { get { return _currentCount == _neededQuantity; } }
