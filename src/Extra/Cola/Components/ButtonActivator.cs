@@ -59,9 +59,7 @@ namespace Extra.Cola.Components
                     _target.SetActive(false);
                     break;
                 case ActivationType.Toggle:
-                    // Uses activeInHierarchy, so a target hidden by a parent is set active, not
-                    // hidden.
-                    _target.SetActive(!_target.activeInHierarchy);
+                    _target.SetActive(!_target.activeSelf);
                     break;
             }
         }
