@@ -105,12 +105,13 @@ namespace UnityEngine
     }
 
     // The phone's Java side: the call is logged and nothing else happens.
-    public class AndroidJavaClass
+    public class AndroidJavaClass : IDisposable
     {
         readonly string _className;
         public AndroidJavaClass(string className) => _className = className;
         public void CallStatic(string methodName, params object[] args) =>
             Debug.Log($"AndroidJavaClass {_className}.{methodName}({string.Join(", ", (args ?? new object[0]).Select(a => a?.ToString() ?? "null"))})");
+        public void Dispose() { }
     }
 
     // Kept in OBNERIA_SAVE_DIR (default: a folder under local app data), written by Save.

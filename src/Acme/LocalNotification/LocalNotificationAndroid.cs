@@ -10,30 +10,30 @@ namespace Acme.LocalNotification
 		
         public static void SendNotification(int id, long delay, string title, string message)
         {
-            AndroidJavaClass notificationManager = new AndroidJavaClass(fullClassName);
-            if (notificationManager != null)
-                notificationManager.CallStatic("StartPush", id, delay, title, message);
+            using (AndroidJavaClass notificationManager = new AndroidJavaClass(fullClassName))
+                if (notificationManager != null)
+                    notificationManager.CallStatic("StartPush", id, delay, title, message);
         }
 
         public static void SendRepeatingNotification(int id, long delay, long timeout, string title, string message)
         {
-            AndroidJavaClass notificationManager = new AndroidJavaClass(fullClassName);
-            if (notificationManager != null)
-                notificationManager.CallStatic("StartRepeatPush", id, delay, timeout, title, message);
+            using (AndroidJavaClass notificationManager = new AndroidJavaClass(fullClassName))
+                if (notificationManager != null)
+                    notificationManager.CallStatic("StartRepeatPush", id, delay, timeout, title, message);
         }
 		
         public static void SendPushInTime(int id, int hour, string title, string message)
         {
-            AndroidJavaClass notificationManager = new AndroidJavaClass(fullClassName);
-            if (notificationManager != null)
-                notificationManager.CallStatic("StartPushInTime", id, hour, title, message);
+            using (AndroidJavaClass notificationManager = new AndroidJavaClass(fullClassName))
+                if (notificationManager != null)
+                    notificationManager.CallStatic("StartPushInTime", id, hour, title, message);
         }
 
         public static void CancelNotification(int id)
         {
-            AndroidJavaClass notificationManager = new AndroidJavaClass(fullClassName);
-            if (notificationManager != null)
-                notificationManager.CallStatic("StopPush", id);
+            using (AndroidJavaClass notificationManager = new AndroidJavaClass(fullClassName))
+                if (notificationManager != null)
+                    notificationManager.CallStatic("StopPush", id);
         }
 #endif
     }

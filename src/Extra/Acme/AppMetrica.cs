@@ -33,8 +33,8 @@ namespace Extra.Acme
         public static void SendEventJson(string eventName, string param)
         {
             D.Log("Send AppMetric:", eventName, param);
-            AndroidJavaClass java = new AndroidJavaClass(JavaClassPath);
-            java.CallStatic("Send", eventName, param);
+            using (AndroidJavaClass java = new AndroidJavaClass(JavaClassPath))
+                java.CallStatic("Send", eventName, param);
         }
 
     }
