@@ -215,14 +215,18 @@ namespace Obneria.Tests
             }));
             var opened = Count(InRoom<ItemInput>("Hole"), "_event");
             Vector2 Screen(float x, float y) => Camera.main.WorldToScreenPoint(new Vector3(x, y));
+            void DropOnHole()
+            {
+                EngineHost.PointerDown(Screen(0, 0));
+                Game.Frames(1);
+                EngineHost.PointerMove(Screen(3, 0));
+                Game.Frames(3);
+                EngineHost.PointerUp(Screen(3, 0));
+                Game.Frames(1);
+            }
 
             InRoom<ItemInstance>("Blade").SetLocked(true);
-            EngineHost.PointerDown(Screen(0, 0));
-            Game.Frames(1);
-            EngineHost.PointerMove(Screen(3, 0));
-            Game.Frames(3);
-            EngineHost.PointerUp(Screen(3, 0));
-            Game.Frames(1);
+            DropOnHole();
             Assert.Equal(0, opened());
             Assert.True(InRoom<ItemInstance>("Blade").gameObject.activeSelf);
             InRoom<ItemInstance>("Blade").SetLocked(false);
@@ -236,12 +240,7 @@ namespace Obneria.Tests
             Game.Frames(70);
             Assert.Equal(Vector3.zero, InRoom<ItemInstance>("Blade").transform.position);
 
-            EngineHost.PointerDown(Screen(0, 0));
-            Game.Frames(1);
-            EngineHost.PointerMove(Screen(3, 0));
-            Game.Frames(3);
-            EngineHost.PointerUp(Screen(3, 0));
-            Game.Frames(1);
+            DropOnHole();
             Assert.Equal(1, opened());
             Assert.False(InRoom<ItemInstance>("Blade").gameObject.activeSelf);
             Assert.Equal(0, Backpack.Count(Blade));
