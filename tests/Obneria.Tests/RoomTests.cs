@@ -132,9 +132,12 @@ namespace Obneria.Tests
             Tap(2, 0);
             Assert.Equal(2, Backpack.Container.Cells[0].Quantity);
 
+            var changes = 0;
+            Backpack.Listen(() => changes++);
             Game.Rooms.LoadCurrentLevel();
             Game.Frames(1);
             Assert.Equal(0, Backpack.Count(Key));
+            Assert.Equal(1, changes);
             Assert.True(InRoom<ItemInstance>("Key").gameObject.activeSelf);
         }
 
@@ -199,7 +202,7 @@ namespace Obneria.Tests
         }
 
         [Fact]
-        public void DraggedItemOpensItsTargetAndAStillPressPicksItUp()
+        public void DraggedItemOpensItsTargetUnlessLockedAndAStillPressPicksItUp()
         {
             Enter(Boot(room =>
             {
@@ -212,6 +215,21 @@ namespace Obneria.Tests
             }));
             var opened = Count(InRoom<ItemInput>("Hole"), "_event");
             Vector2 Screen(float x, float y) => Camera.main.WorldToScreenPoint(new Vector3(x, y));
+            void DropOnHole()
+            {
+                EngineHost.PointerDown(Screen(0, 0));
+                Game.Frames(1);
+                EngineHost.PointerMove(Screen(3, 0));
+                Game.Frames(3);
+                EngineHost.PointerUp(Screen(3, 0));
+                Game.Frames(1);
+            }
+
+            InRoom<ItemInstance>("Blade").SetLocked(true);
+            DropOnHole();
+            Assert.Equal(0, opened());
+            Assert.True(InRoom<ItemInstance>("Blade").gameObject.activeSelf);
+            InRoom<ItemInstance>("Blade").SetLocked(false);
 
             EngineHost.PointerDown(Screen(0, 0));
             Game.Frames(1);
@@ -222,12 +240,7 @@ namespace Obneria.Tests
             Game.Frames(70);
             Assert.Equal(Vector3.zero, InRoom<ItemInstance>("Blade").transform.position);
 
-            EngineHost.PointerDown(Screen(0, 0));
-            Game.Frames(1);
-            EngineHost.PointerMove(Screen(3, 0));
-            Game.Frames(3);
-            EngineHost.PointerUp(Screen(3, 0));
-            Game.Frames(1);
+            DropOnHole();
             Assert.Equal(1, opened());
             Assert.False(InRoom<ItemInstance>("Blade").gameObject.activeSelf);
             Assert.Equal(0, Backpack.Count(Blade));

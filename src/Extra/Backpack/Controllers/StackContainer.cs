@@ -70,6 +70,7 @@ namespace Extra.Backpack.Controllers
                 }
             }
 
+            Container.Fire();
             return false;
         }
 
@@ -188,6 +189,8 @@ namespace Extra.Backpack.Controllers
 
                 Deselect();
             }
+
+            Container.Fire();
         }
     }
 }
