@@ -212,6 +212,7 @@ namespace Obneria.Tests
                 var key = At<ItemDragNDrop>(room, "Key", -3, 0, ("_targetForItem", hole)).GetComponent<ItemInstance>();
                 Set(key, "_item", Key);
                 key.SetLocked(true);
+                EngineHost.Load<Rigidbody2D>(key.gameObject);
             }));
             var opened = Count(InRoom<ItemInput>("Hole"), "_event");
             Vector2 Screen(float x, float y) => Camera.main.WorldToScreenPoint(new Vector3(x, y));
@@ -244,6 +245,17 @@ namespace Obneria.Tests
             Assert.Equal(1, opened());
             Assert.False(InRoom<ItemInstance>("Blade").gameObject.activeSelf);
             Assert.Equal(0, Backpack.Count(Blade));
+
+            EngineHost.PointerDown(Screen(-3, 0)); // over the target and away again
+            Game.Frames(1);
+            EngineHost.PointerMove(Screen(3, 0));
+            Game.Frames(3);
+            EngineHost.PointerMove(Screen(-3, -3));
+            Game.Frames(3);
+            EngineHost.PointerUp(Screen(-3, -3));
+            Game.Frames(70);
+            Assert.Equal(1, opened());
+            Assert.Equal(new Vector3(-3, 0), InRoom<ItemInstance>("Key").transform.position);
 
             Tap(-3, 0);
             Tap(0, 3);

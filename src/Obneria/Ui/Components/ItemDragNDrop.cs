@@ -88,5 +88,10 @@ namespace Obneria.Ui.Components
 			// Any other overlapping collider reporting after the target clears the arrived flag.
 			_isArrived = other == _target;
 		}
+
+		private void OnTriggerExit2D(Collider2D other)
+		{
+			if (other == _target) _isArrived = false;
+		}
 	}
 }
