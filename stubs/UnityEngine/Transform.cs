@@ -33,7 +33,7 @@ namespace UnityEngine
 
         internal Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
 
-        internal Vector3 TransformPoint(Vector3 p)
+        public Vector3 TransformPoint(Vector3 p)
         {
             var v = localPosition + Quaternion.Rotate(_localRotation, Vector3.Scale(localScale, p));
             return _parent == null ? v : _parent.TransformPoint(v);

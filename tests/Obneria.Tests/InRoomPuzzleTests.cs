@@ -644,6 +644,31 @@ namespace Obneria.Tests
         }
 
         [Fact]
+        public void SliderUnderAMovedAndScaledParentKeepsToItsBox()
+        {
+            var slider = Play<SliderInput>((p, room) =>
+            {
+                var shelf = At<Transform>(room, "Shelf", 1, -3);
+                shelf.localScale = new Vector3(0.5f, 0.5f, 1);
+                p.transform.SetParent(shelf, false);
+                p.transform.localPosition = new Vector3(0, 2);
+                var box = At<BoxCollider2D>(shelf, "box", 0, 0);
+                box.size = new Vector2(1, 4);
+                Set(p, "_constrain", box);
+                Set(p, "_triggerValue", 0.5f);
+            });
+            var fired = Count(slider, "_event");
+            EngineHost.PointerDown(Camera.main.WorldToScreenPoint(new Vector3(1, -2)));
+            Game.Frames(1);
+            EngineHost.PointerMove(Camera.main.WorldToScreenPoint(new Vector3(2, -3.5f)));
+            Game.Frames(2);
+            EngineHost.PointerUp(Camera.main.WorldToScreenPoint(new Vector3(2, -3.5f)));
+            Game.Frames(1);
+            Assert.Equal(new Vector3(1.25f, -3.5f), slider.transform.position);
+            Assert.Equal(1, fired());
+        }
+
+        [Fact]
         public void JumpScaresShowOnTheirCue()
         {
             var lamp = Play<HandheldLamp>((p, room) =>

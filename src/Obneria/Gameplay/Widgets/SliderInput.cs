@@ -98,12 +98,11 @@ namespace Obneria.Gameplay.Widgets
 
         Vector3 ClampPositionCollider(Vector3 position)
         {
-            // The bounds use the box object's local position and the collider's size around it,
-            // without its offset or scale.
-            position.x = Mathf.Clamp(position.x, _constrain.transform.localPosition.x - _constrain.size.x / 2,
-                  _constrain.transform.localPosition.x +  _constrain.size.x / 2);
-            position.y = Mathf.Clamp(position.y, _constrain.transform.localPosition.y - _constrain.size.y / 2,
-                   _constrain.transform.localPosition.y +  _constrain.size.y / 2);
+            // The bounds are the box's corners in world space, as the position is.
+            Vector3 min = _constrain.transform.TransformPoint(_constrain.size * -0.5f);
+            Vector3 max = _constrain.transform.TransformPoint(_constrain.size * 0.5f);
+            position.x = Mathf.Clamp(position.x, min.x, max.x);
+            position.y = Mathf.Clamp(position.y, min.y, max.y);
 
             return position;
         }
