@@ -644,28 +644,41 @@ namespace Obneria.Tests
         }
 
         [Fact]
-        public void SliderUnderAMovedAndScaledParentKeepsToItsBox()
+        public void SliderAndChainUnderAMovedAndScaledParentKeepToTheirBoxes()
         {
             var slider = Play<SliderInput>((p, room) =>
             {
                 var shelf = At<Transform>(room, "Shelf", 1, -3);
                 shelf.localScale = new Vector3(0.5f, 0.5f, 1);
-                p.transform.SetParent(shelf, false);
-                p.transform.localPosition = new Vector3(0, 2);
-                var box = At<BoxCollider2D>(shelf, "box", 0, 0);
-                box.size = new Vector2(1, 4);
-                Set(p, "_constrain", box);
+                void Handle(Component h, int i, float x)
+                {
+                    h.transform.SetParent(shelf, false);
+                    h.transform.localPosition = new Vector3(x, 2);
+                    var box = At<BoxCollider2D>(shelf, "box" + i, x, 0);
+                    box.size = new Vector2(1, 4);
+                    Set(h, "_constrain", box);
+                }
+                Handle(p, 0, 0);
                 Set(p, "_triggerValue", 0.5f);
+                var chain = Part<Obneria.Components.FallingChain>(room, "FallingChain");
+                EngineHost.Load<BoxCollider2D>(chain.gameObject);
+                Set(chain, "_distance", 2f);
+                Handle(chain, 1, -3);
             });
-            var fired = Count(slider, "_event");
-            EngineHost.PointerDown(Camera.main.WorldToScreenPoint(new Vector3(1, -2)));
-            Game.Frames(1);
-            EngineHost.PointerMove(Camera.main.WorldToScreenPoint(new Vector3(2, -3.5f)));
-            Game.Frames(2);
-            EngineHost.PointerUp(Camera.main.WorldToScreenPoint(new Vector3(2, -3.5f)));
-            Game.Frames(1);
-            Assert.Equal(new Vector3(1.25f, -3.5f), slider.transform.position);
-            Assert.Equal(1, fired());
+            var handles = new Component[] { slider, InRoom<Obneria.Components.FallingChain>("FallingChain") };
+            var fired = handles.Select(h => Count(h, "_event")).ToArray();
+            foreach (var h in handles)
+            {
+                var to = Camera.main.WorldToScreenPoint(h.transform.position + new Vector3(1, -1.5f));
+                EngineHost.PointerDown(Camera.main.WorldToScreenPoint(h.transform.position));
+                Game.Frames(1);
+                EngineHost.PointerMove(to);
+                Game.Frames(2);
+                EngineHost.PointerUp(to);
+                Game.Frames(1);
+            }
+            Assert.Equal(new[] { new Vector3(1.25f, -3.5f), new Vector3(-0.25f, -3.5f) }, handles.Select(h => h.transform.position));
+            Assert.Equal(new[] { 1, 1 }, fired.Select(f => f()));
         }
 
         [Fact]

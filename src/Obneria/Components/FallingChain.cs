@@ -62,8 +62,6 @@ namespace Obneria.Components
             // the centre to it.
             Vector3 newPosition = Camera.main.ScreenToWorldPoint(position) + _offset;
 
-            // The clamp reads the constraint's localPosition and size, so it only lines up when
-            // both share a parent space with no scale.
             newPosition = ClampPositionCollider(newPosition);
 
             transform.position = newPosition;
@@ -131,10 +129,12 @@ namespace Obneria.Components
 
         Vector3 ClampPositionCollider(Vector3 position)
         {
-            // Bounds are centre ± half size; a size of 2 at x 0 limits x to -1..1.
-            position.x = Mathf.Clamp(position.x, _constrain.transform.localPosition.x - _constrain.size.x / 2, _constrain.transform.localPosition.x + _constrain.size.x / 2);
+            // Bounds are the box's corners in world space; a size of 2 at x 0 limits x to -1..1.
+            Vector3 min = _constrain.transform.TransformPoint(_constrain.size * -0.5f);
+            Vector3 max = _constrain.transform.TransformPoint(_constrain.size * 0.5f);
+            position.x = Mathf.Clamp(position.x, min.x, max.x);
 
-            position.y = Mathf.Clamp(position.y, _constrain.transform.localPosition.y - _constrain.size.y / 2, _constrain.transform.localPosition.y + _constrain.size.y / 2);
+            position.y = Mathf.Clamp(position.y, min.y, max.y);
 
             return position;
         }
