@@ -125,6 +125,10 @@ namespace Obneria.Tests
             Assert.Equal("key", Get<UISprite>(Cell(0), "_icon").spriteName);
             Assert.True(Shown(Cell(0), "_icon"));
             Assert.False(Get<PushButton>(Cell(1), "_button").gameObject.activeSelf);
+            var icon = Get<UISprite>(Cell(0), "_icon");
+            (icon.width, icon.height) = (300, 150); // a wide sprite fits the 120-pixel cell
+            Game.Frames(1);
+            Assert.Equal((120, 60), (icon.width, icon.height));
 
             Tap(2, 0);
             Assert.Equal(1, Backpack.Count(Key));

@@ -61,7 +61,7 @@ namespace Obneria.Ui
         private void ResizeIcon()
         {
             float aspect = _icon.aspectRatio;
-            if (_icon.height > 120)
+            if (_icon.height > 120 && aspect <= 1)
             {
                 _icon.width = (int) (120 * aspect);
                 _icon.height = 120;
