@@ -48,6 +48,7 @@ public class HandController : MonoBehaviour
                     break;
                 case 7:
                     // Index 7 keeps the base position with no shift.
+                    gameObject.transform.localPosition = _startPositionHand;
                     break;
                 case 8:
                     gameObject.transform.localPosition = new Vector3(_startPositionHand.x, _startPositionHand.y - 20f, _startPositionHand.z);

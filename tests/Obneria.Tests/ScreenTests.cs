@@ -303,7 +303,7 @@ namespace Obneria.Tests
         [Fact]
         public void TutorialShowsHelpAndHandAndCanBeTurnedOff()
         {
-            Start();
+            Start(game => Get<HandController>(View(w => w.Game), "_hand").transform.localPosition = new Vector3(100, 200));
             Game.Frames(30);
             Assert.Equal("HelpUi", Windows.Last());
             Assert.StartsWith("Tap things in the room", Text("_helpText"));
@@ -315,6 +315,8 @@ namespace Obneria.Tests
                 EngineHost.PointerUp(Vector2.zero);
             }
             Assert.False(Shown("_hand"));
+            Resolve<Obneria.Ux.Game>().ShowHelp(60); // the next hand is unshifted on a 16:9 screen
+            Assert.Equal(new Vector3(100, 200), Host.Find("_hand").transform.localPosition);
 
             Click("_showHelp");
             Click("_continue");
