@@ -39,14 +39,14 @@ namespace Obneria.Ui.Map
 		}
 
 		/// <summary>
-		/// With existing rows, they are refreshed first and then new rows are instantiated anyway;
-		/// the old rows stay under the panel but are no longer tracked.
+		/// With existing rows, they are refreshed and no new rows are instantiated.
 		/// </summary>
 		public void CreateAchievments(List<AchivUx.AchivForDraw> achivs)
 		{
 			if (_achievments != null)
 			{
 				UpdateAchivForDraw(achivs);
+				return;
 			}
 			
 			_achievments = new Achievment[achivs.Count];
