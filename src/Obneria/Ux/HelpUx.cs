@@ -57,13 +57,13 @@ namespace Obneria.Ux
         }
 
         /// <summary>
-        /// The Tutorial_Off event is sent when the toggle becomes true, with the room number
+        /// The Tutorial_Off event is sent when the toggle turns tutorials off, with the room number
         /// one-based and padded to three digits, e.g. room 4 gives "005".
         /// </summary>
         private void OnToggleHelp(bool active)
         {
             _isActiveHelp = active;
-            if (_isActiveHelp)
+            if (!_isActiveHelp)
             {
                 string text = "{\"Tutorial_Off\":\"" + (_roomController.CurrentRoomIndex + 1).ToString("d3") + "\"}";
                 AppMetrica.SendEventJson(AppMetrica.AppMetricaEvents.Action, text);
