@@ -37,11 +37,12 @@ namespace Obneria.Gameplay.Widgets {
   }
 
   /// <summary>
-  /// The second assignment overrides the first; an active tween still finishes one cycle before the
-  /// loop stops.
+  /// The second assignment overrides the first; the second lamp's tween is stopped first, while the
+  /// first lamp's still finishes its cycle before the loop stops.
   /// </summary>
   public void End()
   {
+   _lamp2.DOKill();
    _lamp2.color = new Color(1, .9f, .5f, 0.9f);
    _lamp2.color = new Color(1, .9f, .5f, 0.1f);
    _endLamp = true;
