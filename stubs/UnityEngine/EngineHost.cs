@@ -296,21 +296,23 @@ namespace UnityEngine
 
     public static class Input
     {
-        static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> _keys = new HashSet<KeyCode>(), _keysDown = new HashSet<KeyCode>();
         internal static bool _held, _down, _up;
 
         public static Vector3 mousePosition { get; internal set; }
         public static Vector3 acceleration { get; set; }
         public static bool GetKey(KeyCode key) => _keys.Contains(key);
-        public static void SetKey(KeyCode key, bool down) { if (down) _keys.Add(key); else _keys.Remove(key); }
+        public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key);
+        public static void SetKey(KeyCode key, bool down) { if (!down) _keys.Remove(key); else if (_keys.Add(key)) _keysDown.Add(key); }
         public static bool GetMouseButton(int button) => button == 0 && _held;
         public static bool GetMouseButtonDown(int button) => button == 0 && _down;
         public static bool GetMouseButtonUp(int button) => button == 0 && _up;
-        internal static void EndFrame() => _down = _up = false;
+        internal static void EndFrame() { _down = _up = false; _keysDown.Clear(); }
 
         internal static void Clear()
         {
             _keys.Clear();
+            _keysDown.Clear();
             _held = _down = _up = false;
             mousePosition = acceleration = Vector3.zero;
         }

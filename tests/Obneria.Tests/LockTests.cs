@@ -242,6 +242,14 @@ namespace Obneria.Tests
                 room = LockRoom(PuzzleTypes.BarleyBreakLockController, Dialogs.BarleyBreakLock, "");
             });
             var trigger = Enter(room);
+            // Escape closes the lock once: opened again while the key is still held, it stays.
+            Input.SetKey(KeyCode.Escape, true);
+            Game.Frames(1);
+            Assert.False(Shown("BarleyBreakLock"));
+            Game.Rooms.CurrentRoom.GetComponentInChildren<DialogOpener>().OpenDialog();
+            Game.Frames(3);
+            Input.SetKey(KeyCode.Escape, false);
+            Assert.True(Shown("BarleyBreakLock"));
             Game.Frames(40);
             var far = Host.Find("tile9").transform.localPosition;
 

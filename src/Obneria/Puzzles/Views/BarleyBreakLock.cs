@@ -80,7 +80,7 @@ namespace Obneria.Puzzles.Views
 		{
 			// Escape is ignored while the lights are showing, so back cannot fire during the win
 			// display.
-			if (Input.GetKey(KeyCode.Escape) && !_lights.gameObject.activeSelf)
+			if (Input.GetKeyDown(KeyCode.Escape) && !_lights.gameObject.activeSelf)
 			{
 				_onBack();
 			}

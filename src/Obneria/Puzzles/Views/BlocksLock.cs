@@ -60,7 +60,7 @@ namespace Obneria.Puzzles.Views
 
 		private void Update()
 		{
-			if (Input.GetKey(KeyCode.Escape) && !_lights.gameObject.activeSelf)
+			if (Input.GetKeyDown(KeyCode.Escape) && !_lights.gameObject.activeSelf)
 			{
 				_onBack();
 			}

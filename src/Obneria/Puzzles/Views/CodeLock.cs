@@ -100,7 +100,7 @@ namespace Obneria.Puzzles.Views
         {
             // Unlike the other locks this has no lights check, so Escape always runs back once
             // Listen has been called.
-            if (Input.GetKey(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape))
             {
                 _onBack();
             }

@@ -60,7 +60,7 @@ namespace Obneria.Puzzles.Views
 
         private void Update()
         {
-            if (Input.GetKey(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape))
             {
                 if (_lights.gameObject.activeSelf) return;
                 _onBack.Invoke();

@@ -92,7 +92,7 @@ namespace Obneria.Puzzles.Views
         private void Update()
         {
             if (_bigCircleForMove != -1) RotateCircle();
-            if (Input.GetKey(KeyCode.Escape) && !_lights.gameObject.activeSelf) _onBack.Invoke();
+            if (Input.GetKeyDown(KeyCode.Escape) && !_lights.gameObject.activeSelf) _onBack.Invoke();
         }
 
         private void RotateCircle()

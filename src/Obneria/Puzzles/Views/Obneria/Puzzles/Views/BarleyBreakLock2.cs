@@ -125,7 +125,7 @@ namespace Obneria.Puzzles.Views.Obneria.Puzzles.Views
 		/// </summary>
 		private void Update()
         {
-			if (Input.GetKey(KeyCode.Escape) && !_lights.gameObject.activeSelf)
+			if (Input.GetKeyDown(KeyCode.Escape) && !_lights.gameObject.activeSelf)
             {
 				_onBack();
             }
