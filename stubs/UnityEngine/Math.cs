@@ -175,6 +175,7 @@ namespace UnityEngine
         public static float Abs(float f) => Math.Abs(f);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
+        public static float DeltaAngle(float current, float target) { var d = ((target - current) % 360f + 360f) % 360f; return d > 180f ? d - 360f : d; }
     }
 
     public static class Random

@@ -100,10 +100,10 @@ namespace Obneria.Puzzles.Views
 
         private void CheckMatch()
         {                        
-            // eulerAngles.z is in 0..360, so an angle just under 360 fails this check even though
-            // it looks aligned.
-            if (Math.Abs(_outerRing.transform.eulerAngles.z) < 0.1f && Math.Abs(_middleRing.transform.eulerAngles.z) < 0.1f &&
-                Math.Abs(_innerRing.transform.eulerAngles.z) < 0.1f)
+            // eulerAngles.z is in 0..360, so an angle just under 360 is aligned too.
+            if (Math.Abs(Mathf.DeltaAngle(_outerRing.transform.eulerAngles.z, 0)) < 0.1f &&
+                Math.Abs(Mathf.DeltaAngle(_middleRing.transform.eulerAngles.z, 0)) < 0.1f &&
+                Math.Abs(Mathf.DeltaAngle(_innerRing.transform.eulerAngles.z, 0)) < 0.1f)
             {
                 D.Log("Solved!");
                 _onMatch();
