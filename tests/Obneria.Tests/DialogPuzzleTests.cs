@@ -273,17 +273,22 @@ namespace Obneria.Tests
             }, s =>
             {
                 s.Numbers = new[] { 2, 1, 3, 4 };
-                s.FixedPositions = new[] { 3 };
+                s.FixedPositions = new[] { 1 };
             }, (opener, s) => opener.OpenMathPuzzle(s));
             var view = Shown<MathLock>();
             var cells = Get<List<MathCell>>(view, "_cells");
             var places = Get<GameObject[]>(view, "_mathPlaces");
 
-            Drag(cells[3], places[0].transform);
-            Assert.Equal(3, cells[3].GetCurrentPlace());
+            Drag(cells[1], places[0].transform);
+            Assert.Equal(1, cells[1].GetCurrentPlace());
             Assert.Equal("2134", view.GetCurrentSequence());
 
-            Drag(cells[0], places[1].transform);
+            // Opened again with no fixed cell, the cell fixed before can be dragged.
+            Click("_background");
+            var settings = Game.Rooms.CurrentRoom.GetComponentInChildren<MathLockSettings>();
+            settings.FixedPositions = new int[0];
+            Game.Rooms.CurrentRoom.GetComponentInChildren<DialogOpener>().OpenMathPuzzle(settings);
+            Drag(cells[1], places[0].transform);
             Solved<MathLock>();
         }
 

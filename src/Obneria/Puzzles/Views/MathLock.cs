@@ -96,6 +96,7 @@ namespace Obneria.Puzzles.Views
                 _cells[i].Listen(OnMatchClick, i, OnEnterToPlace, OnExitFromPlace);
                 _cells[i].Number = settings.Numbers[i];
                 _cells[i].GetComponent<UILabel>().color = new Color(1f, 0.9882353f, 0f);                 
+                _cells[i].GetComponent<BoxCollider2D>().enabled = true;
                 _mathPlaces[i].transform.localPosition = new Vector2(-201 + 200 * (i % 3), 355 - 200 * (i / 3));
                 _cells[i].transform.localPosition = new Vector2(-199 + 200 * (i % 3), 350 - 200 * (i / 3));
                 _places[i].color = new Color(1f, 1f, 1f, 1f);            
