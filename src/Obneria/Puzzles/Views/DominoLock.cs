@@ -143,6 +143,7 @@ namespace Obneria.Puzzles.Views
                 else
                 {
                     _blocks[res.Index].SetDown();
+                    _blocks[res.Index].transform.DOLocalMove(_targetsForDomino[res.Index].transform.localPosition, 0.4f);
                 }
 
                 _blocks[res.Index].transform.DORotate(_targetsForDomino[res.Index].transform.localEulerAngles, 0.4f);
@@ -165,6 +166,7 @@ namespace Obneria.Puzzles.Views
                 else
                 {
                     _blocks[res.Index].SetDown();
+                    _blocks[res.Index].transform.DOLocalMove(_targetsForDomino[res.Index].transform.localPosition, 0.4f);
                 }
 
                 _blocks[res.Index].transform.DORotate(_targetsForDomino[res.Index].transform.localEulerAngles, 0.4f);
@@ -185,6 +187,7 @@ namespace Obneria.Puzzles.Views
                 else
                 {
                     _blocks[res.Index].SetDown();
+                    _blocks[res.Index].transform.DOLocalMove(_targetsForSolveDomino[res.Place].transform.localPosition, 0.4f);
                 }
 
                 _blocks[res.Index].transform.DORotate(_targetsForSolveDomino[res.Place].transform.localEulerAngles, 0.4f);
