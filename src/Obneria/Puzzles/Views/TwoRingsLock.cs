@@ -106,6 +106,8 @@ namespace Obneria.Puzzles.Views
                 // The slot mapping is updated once the turn ends, so MoveNumberCircle keeps
                 // reading the pre-move tokens throughout the animation.
                 ShiftPlaces();
+                for (var i = 0; i < _placeCirecles.Length; i++)
+                    _circles[_positionCircles[i]].transform.localPosition = _placeCirecles[i];
                 _bigCircleForMove = -1;
                 // The callback always receives -1 here, because the ring index has just been
                 // cleared.

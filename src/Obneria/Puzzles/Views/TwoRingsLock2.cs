@@ -98,14 +98,16 @@ namespace Obneria.Puzzles.Views
         private void RotateCircle()
         {
             var speed = 3;
-            // Sweeps a quarter turn clockwise at 3 rad/s, about 0.52 s. Tokens only reach their
-            // final slot angle approximately.
+            // Sweeps a quarter turn clockwise at 3 rad/s, about 0.52 s; at the end each token is
+            // set on the home position of the slot it now holds.
             _angle -= speed * Time.deltaTime;
             if (_angle < -1.57f)
             {
                 // The mapping is shifted after the sweep, because MoveNumberCircle relies on the
                 // pre-move mapping while animating.
                 ShiftPlaces();
+                for (var i = 0; i < _placeCirecles.Length; i++)
+                    _circles[_positionCircles[i]].transform.localPosition = _placeCirecles[i];
                 _bigCircleForMove = -1;
                 _onEndMove.Invoke(_bigCircleForMove);
                 return;
