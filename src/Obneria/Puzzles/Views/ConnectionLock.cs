@@ -61,12 +61,11 @@ namespace Obneria.Puzzles.Views
         }
 
         /// <summary>
-        /// GetKey fires every frame while Escape is held, so _onBack can run several times; it is
-        /// ignored while the success lights play.
+        /// Each press of Escape runs _onBack once; it is ignored while the success lights play.
         /// </summary>
         private void Update()
         {
-            if (Input.GetKey(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape))
             {
                 if (_lights.gameObject.activeSelf) return;
                 _onBack.Invoke();

@@ -77,11 +77,11 @@ namespace Obneria.Puzzles.Views
         }
         
         /// <summary>
-        /// No lights guard here: held Escape calls _onBack every frame.
+        /// No lights guard here: each press of Escape calls _onBack once.
         /// </summary>
         private void Update()
         {
-            if (Input.GetKey(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape))
             {
                 _onBack.Invoke();
             }

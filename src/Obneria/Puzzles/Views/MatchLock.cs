@@ -63,7 +63,7 @@ namespace Obneria.Puzzles.Views
 
         void Update()
         {
-            if (Input.GetKey(KeyCode.Escape)&&!_lights.gameObject.activeSelf) _onBack();
+            if (Input.GetKeyDown(KeyCode.Escape)&&!_lights.gameObject.activeSelf) _onBack();
         }
 
         

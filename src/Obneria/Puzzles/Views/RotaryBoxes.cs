@@ -65,7 +65,7 @@ namespace Obneria.Puzzles.Views
         {
             // Escape is ignored while the lights effect is visible, so back cannot interrupt the
             // success sequence.
-            if (Input.GetKey(KeyCode.Escape) && !_lights.gameObject.activeSelf) _onBack.Invoke();
+            if (Input.GetKeyDown(KeyCode.Escape) && !_lights.gameObject.activeSelf) _onBack.Invoke();
         }
 
         public void ShowLights(Action _action)

@@ -83,7 +83,7 @@ namespace Obneria.Puzzles.Views
         private void Update()
         {
             if (_bigCircleForMove != -1) RotateCircle();
-            if (Input.GetKey(KeyCode.Escape) && !_lights.gameObject.activeSelf) _onBack.Invoke();
+            if (Input.GetKeyDown(KeyCode.Escape) && !_lights.gameObject.activeSelf) _onBack.Invoke();
         }
 
         private void RotateCircle()
@@ -95,6 +95,8 @@ namespace Obneria.Puzzles.Views
             if (_angle < -3.14f)
             {
                 ShiftPlaces();
+                for (var i = 0; i < _placeCirecles.Length; i++)
+                    _circles[_positionCircles[i]].transform.localPosition = _placeCirecles[i];
                 _bigCircleForMove = -1;
                 // The callback receives -1, since the ring index was cleared on the line before.
                 _onEndMove.Invoke(_bigCircleForMove);

@@ -179,9 +179,8 @@ namespace Obneria.Puzzles.Views
 
         private void Update()
         {
-            // GetKey is true on every frame the key is held, and unlike the ring puzzles there is
-            // no lights check.
-            if (Input.GetKey(KeyCode.Escape)) _onBack.Invoke();
+            // Back runs once per press of Escape; unlike the ring puzzles there is no lights check.
+            if (Input.GetKeyDown(KeyCode.Escape)) _onBack.Invoke();
         }
 
         public enum WireColor
