@@ -41,8 +41,12 @@ namespace Obneria.Tests
             var current = Game.Rooms.CurrentRoom;
             _trigger = current.GetComponentInChildren<LockTrigger>();
             _unlocked = Count(_trigger, "_event");
-            open(current.GetComponentInChildren<DialogOpener>(), current.GetComponentInChildren<S>());
-            Game.Frames(50);
+            Reopen = () =>
+            {
+                open(current.GetComponentInChildren<DialogOpener>(), current.GetComponentInChildren<S>());
+                Game.Frames(50);
+            };
+            Reopen();
         }
 
         static V Shown<V>() where V : Component => Host.Find(typeof(V).Name + "(Clone)").GetComponent<V>();
@@ -115,6 +119,7 @@ namespace Obneria.Tests
                 With<Rigidbody2D>(ball);
                 With<BoxCollider2D>(ball).size = new Vector2(20, 20);
             }, null, (opener, _) => opener.OpenDialog(basis));
+            EscapeHeldOverAReopening("LabyrinthLock");
             var maze = Shown<LabyrinthLock>();
             var ball = Get<Ball>(maze, "_ball").transform;
             Assert.Equal(new Vector3(-210, 3, 0), ball.localPosition);
@@ -157,6 +162,7 @@ namespace Obneria.Tests
                     new PlumberWinPath { XplaceCell = 1, YplaceCell = 1, Figure = 2 },
                 };
             }, (opener, s) => opener.OpenPlumberPuzzle(s));
+            EscapeHeldOverAReopening("PlumberLock");
             var cells = Get<ButtonPlumber[,]>(Shown<PlumberLock>(), "_cells");
 
             Tap(cells[1, 1]);
@@ -202,6 +208,7 @@ namespace Obneria.Tests
                     new Block { Type = BlocksType.Vertical2, X = 5, Y = 2 },
                 };
             }, (opener, s) => opener.OpenBlocksPuzzle(s));
+            EscapeHeldOverAReopening("BlocksLock");
             var blocks = Get<ButtonBlocks[]>(Shown<BlocksLock>(), "_blocks");
 
             Tap(blocks[0]);
@@ -231,6 +238,7 @@ namespace Obneria.Tests
                 }
                 else Set(v, "_circles", Many<SelectBegunok>(v, "Token", slots));
             }, s => s.NumberInCircles = Enumerable.Range(1, slots).ToArray(), (opener, s) => opener.OpenTwoRingsPuzzle(s));
+            EscapeHeldOverAReopening(typeof(V).Name);
 
             Click("Ring2");
             Click("Ring1");
@@ -263,6 +271,7 @@ namespace Obneria.Tests
                 Set(w.MatchLock, "_matchPlaces", Places(w.MatchLock, 25));
                 Set(w.MatchLock, "_numbers", segments.Select(d => new MatchLock.Symbol { Places = d.Select(c => c - '0').ToArray() }).ToArray());
             }, s => s.StartPosition = "6+4=4", (opener, s) => opener.OpenMatchPuzzle(s));
+            EscapeHeldOverAReopening("MatchLock");
             var view = Shown<MatchLock>();
             var places = Get<MatchPlace[]>(view, "_matchPlaces");
             var middle = Get<List<Match>>(view, "_matches")[3];
@@ -295,6 +304,7 @@ namespace Obneria.Tests
                 s.Numbers = new[] { 2, 1, 3, 4 };
                 s.FixedPositions = new[] { 1 };
             }, (opener, s) => opener.OpenMathPuzzle(s));
+            EscapeHeldOverAReopening("MathLock");
             var view = Shown<MathLock>();
             var cells = Get<List<MathCell>>(view, "_cells");
             var places = Get<GameObject[]>(view, "_mathPlaces");
@@ -322,6 +332,7 @@ namespace Obneria.Tests
                 s._dynamiteBlocks = new[] { new ConnectionBlock.Block { FromX = 1, FromY = 0, Vertical = true } };
             }, (opener, s) => opener.OpenConnectionPuzzle(s));
             // Edges of one square: 0 left (terminal), 1 right (dynamite), 2 top (terminal), 3 bottom.
+            EscapeHeldOverAReopening("ConnectionLock");
             var blocks = Get<List<ConnectionBlock>>(Shown<ConnectionLock>(), "_blocks");
 
             Tap(blocks[1]);
@@ -372,6 +383,7 @@ namespace Obneria.Tests
                 Many<MovedCell>(s.SquarePrefab.transform, "Tile", 3);
                 s.StartPosition = new[] { 1, 0, 2 };
             }, (opener, s) => opener.OpenMovedCellsPuzzle(s));
+            EscapeHeldOverAReopening("MovedCellsLock");
             var cells = Get<MovedCell[]>(Shown<MovedCellsLock>(), "_cells");
 
             Tap(cells[1]);

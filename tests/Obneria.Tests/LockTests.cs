@@ -40,8 +40,13 @@ namespace Obneria.Tests
             Game.Frames(1);
             var trigger = Game.Rooms.CurrentRoom.GetComponentInChildren<LockTrigger>();
             _unlocked = Count(trigger, "_event");
-            (open ?? (o => o.OpenDialog()))(Game.Rooms.CurrentRoom.GetComponentInChildren<DialogOpener>());
-            Game.Frames(1);
+            var opener = Game.Rooms.CurrentRoom.GetComponentInChildren<DialogOpener>();
+            Reopen = () =>
+            {
+                (open ?? (o => o.OpenDialog()))(opener);
+                Game.Frames(3);
+            };
+            Reopen();
             return trigger;
         }
 
@@ -176,13 +181,7 @@ namespace Obneria.Tests
 
             Tap(1, "_redWire", "_blueHole");
             Assert.Equal(1, _rejected);
-            Input.SetKey(KeyCode.Escape, true);
-            Game.Frames(1);
-            Input.SetKey(KeyCode.Escape, false);
-            Assert.False(Shown("WiresLock"));
-
-            Game.Rooms.CurrentRoom.GetComponentInChildren<DialogOpener>().OpenDialog();
-            Game.Frames(1);
+            EscapeHeldOverAReopening("WiresLock");
             Tap(1, "_redHole", "_blueWire", "_blueHole", "_greenWire", "_greenHole", "_yellowWire");
             Assert.False(trigger.Solved);
             Tap(1, "_yellowHole");
@@ -242,14 +241,7 @@ namespace Obneria.Tests
                 room = LockRoom(PuzzleTypes.BarleyBreakLockController, Dialogs.BarleyBreakLock, "");
             });
             var trigger = Enter(room);
-            // Escape closes the lock once: opened again while the key is still held, it stays.
-            Input.SetKey(KeyCode.Escape, true);
-            Game.Frames(1);
-            Assert.False(Shown("BarleyBreakLock"));
-            Game.Rooms.CurrentRoom.GetComponentInChildren<DialogOpener>().OpenDialog();
-            Game.Frames(3);
-            Input.SetKey(KeyCode.Escape, false);
-            Assert.True(Shown("BarleyBreakLock"));
+            EscapeHeldOverAReopening("BarleyBreakLock");
             Game.Frames(40);
             var far = Host.Find("tile9").transform.localPosition;
 
@@ -275,6 +267,7 @@ namespace Obneria.Tests
                 room = LockRoom(PuzzleTypes.BarleyBreakLockController2, Dialogs.BarleyBreakLock2, "");
             });
             var trigger = Enter(room, o => o.OpenBarley2Puzzle(settings));
+            EscapeHeldOverAReopening("BarleyBreakLock2");
             Game.Frames(40);
             var far = Host.Find("tile0").transform.localPosition;
 
@@ -299,6 +292,7 @@ namespace Obneria.Tests
                 room = LockRoom(PuzzleTypes.BarleyBreakWithRotateController, Dialogs.BarleyBreakWithRotate, "");
             });
             var trigger = Enter(room, o => o.OpenBarleyWithRotatePuzzle(settings));
+            EscapeHeldOverAReopening("BarleyWithRotate");
 
             Tap(40, "turn4", "turn4", "turn4", "turn0", "turn0");
             Assert.Equal(new Vector3(-154, 154, 0), Host.Find("tile4").transform.localPosition);
@@ -326,6 +320,7 @@ namespace Obneria.Tests
                 room = LockRoom(PuzzleTypes.CellsLockController, Dialogs.CellsLock, "234153111");
             });
             var trigger = Enter(room, o => o.OpenCellLockDialog(settings));
+            EscapeHeldOverAReopening("CellsLock");
             Assert.Equal("9", Host.Find("sum0").GetComponent<UILabel>().text);
 
             Tap(1, "cell0", "cell3");
@@ -351,6 +346,7 @@ namespace Obneria.Tests
                 room = LockRoom(PuzzleTypes.RotaryBoxesController, Dialogs.RotaryBoxes, "");
             });
             var trigger = Enter(room, o => o.OpenDialog(settings));
+            EscapeHeldOverAReopening("RotaryBoxes");
 
             Tap(30, "box1", "box0");
             Assert.Equal(0f, Host.Find("box1").transform.localEulerAngles.z, 2);

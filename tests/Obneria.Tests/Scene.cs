@@ -67,6 +67,20 @@ namespace Obneria.Tests
 
         protected T Resolve<T>() => Game.Container.Resolve<T>();
 
+        /// <summary>Opens the lock on screen again as the test first opened it, and lets it settle.</summary>
+        protected Action Reopen;
+
+        /// <summary>Escape held while the lock opens again: it went back once, and the reopened lock stays.</summary>
+        protected void EscapeHeldOverAReopening(string view)
+        {
+            Input.SetKey(KeyCode.Escape, true);
+            Game.Frames(1);
+            Assert.Null(Host.Find(view + "(Clone)"));
+            Reopen();
+            Input.SetKey(KeyCode.Escape, false);
+            Assert.NotNull(Host.Find(view + "(Clone)"));
+        }
+
         protected void Click(string name) => Assert.True(Game.Click(name), "no active object named " + name);
 
         /// <summary>A tap at a world point: pointer down and up through the main camera, a frame after each.</summary>
