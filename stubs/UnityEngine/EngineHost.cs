@@ -301,7 +301,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; internal set; }
         public static Vector3 acceleration { get; set; }
-        public static bool GetKey(KeyCode key) => _keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => _keysDown.Contains(key);
         public static void SetKey(KeyCode key, bool down) { if (!down) _keys.Remove(key); else if (_keys.Add(key)) _keysDown.Add(key); }
         public static bool GetMouseButton(int button) => button == 0 && _held;
