@@ -193,16 +193,16 @@ namespace Acme.Quests
         /// <summary>
         /// Throws when the uid was never awakened, because Get uses Single.
         /// </summary>
-        private void Start(string quest)
+        private void Start(string uid)
         {
-            Get(quest).State = QuestState.Start;
+            Get(uid).State = QuestState.Start;
 
-            _signals.Change.Fire(quest);
+            _signals.Change.Fire(uid);
         }
 
-        private void Finish(string quest)
+        private void Finish(string uid)
         {
-            Get(quest).State = QuestState.Finished;
+            Get(uid).State = QuestState.Finished;
         }
 
         /// <summary>
