@@ -135,8 +135,7 @@ namespace Acme.Quests
 
         private void AwakeAll()
         {
-            var quests = _db.GetAll();
-            foreach (var quest in quests)
+            foreach (var quest in _db.GetAll())
             {
                 _signals.Awake.Fire(quest.Uid);
             }
@@ -235,9 +234,7 @@ namespace Acme.Quests
         {
             if (_service.Has(QuestProgressEntry))
             {
-                var quests = _service.GetObject<QuestsJson>(QuestProgressEntry);
-
-                foreach (var quest in quests.Quests)
+                foreach (var quest in _service.GetObject<QuestsJson>(QuestProgressEntry).Quests)
                 {
                     _quests.Add(new QuestEntry(quest));
                     // Restores the statistic subscriptions for saved conditions.
