@@ -135,8 +135,7 @@ namespace Acme.Quests
 
         private void AwakeAll()
         {
-            var quests = _db.GetAll();
-            foreach (var quest in quests)
+            foreach (var quest in _db.GetAll())
             {
                 _signals.Awake.Fire(quest.Uid);
             }
@@ -193,16 +192,16 @@ namespace Acme.Quests
         /// <summary>
         /// Throws when the uid was never awakened, because Get uses Single.
         /// </summary>
-        private void Start(string quest)
+        private void Start(string uid)
         {
-            Get(quest).State = QuestState.Start;
+            Get(uid).State = QuestState.Start;
 
-            _signals.Change.Fire(quest);
+            _signals.Change.Fire(uid);
         }
 
-        private void Finish(string quest)
+        private void Finish(string uid)
         {
-            Get(quest).State = QuestState.Finished;
+            Get(uid).State = QuestState.Finished;
         }
 
         /// <summary>
@@ -235,9 +234,7 @@ namespace Acme.Quests
         {
             if (_service.Has(QuestProgressEntry))
             {
-                var quests = _service.GetObject<QuestsJson>(QuestProgressEntry);
-
-                foreach (var quest in quests.Quests)
+                foreach (var quest in _service.GetObject<QuestsJson>(QuestProgressEntry).Quests)
                 {
                     _quests.Add(new QuestEntry(quest));
                     // Restores the statistic subscriptions for saved conditions.
