@@ -123,9 +123,8 @@ namespace Extra.Backpack.Models
 
             if (json != Empty)
             {
-                var obj = JsonUtility.FromJson<Container>(json);
                 // Cell objects held before loading are no longer part of this container.
-                Cells = obj.Cells;
+                Cells = JsonUtility.FromJson<Container>(json).Cells;
             }
         }
 
