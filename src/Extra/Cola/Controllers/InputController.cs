@@ -69,9 +69,7 @@ namespace Extra.Cola.Controllers
 					return;
 				}
 
-				Vector2 cursor = _inputHelper.CursorPosition();
-				
-				_interactManager.Check(cursor);
+				_interactManager.Check(_inputHelper.CursorPosition());
 			}
 		}
 
