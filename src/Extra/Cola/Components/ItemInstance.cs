@@ -147,7 +147,7 @@ namespace Extra.Cola.Components
             if (!_enableDragAndDrop || _locked)
                 return;
 
-            _mousePosOnClick = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            _mousePosOnClick = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             _posObjectOnClick = transform.position;
             _isPress = true;
             _isArrived = false;
