@@ -22,7 +22,7 @@ namespace Extra.Helpers
 		/// Gives the z offset from the main camera to the transform. This lets a screen point be
 		/// projected at that object's depth.
 		/// </summary>
-		private Vector3 Z(Transform transform)
+		private Vector3 DepthOffset(Transform transform)
 		{
 			return new Vector3(0, 0, 1) * (-(Camera.main.transform.position-transform.position).z);
 		}
@@ -76,12 +76,12 @@ namespace Extra.Helpers
 		
 		public Vector3 Position(Transform transform)
 		{
-			return MathUtils.WorldPoint(Input.mousePosition + Z(transform), Camera.main);
+			return MathUtils.WorldPoint(Input.mousePosition + DepthOffset(transform), Camera.main);
 		}
 
 		public Vector3 Position(Transform transform, Vector3 pointer)
 		{
-			return MathUtils.WorldPoint(pointer + Z(transform), Camera.main);
+			return MathUtils.WorldPoint(pointer + DepthOffset(transform), Camera.main);
 		}
 	}
 }
