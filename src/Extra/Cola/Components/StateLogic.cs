@@ -21,14 +21,14 @@ namespace Extra.Cola.Components
 			bool b = _threshold.In(_b.Value);
 			// Value is written only when the result changes. Any value other than 1 reads as false
 			// here.
-			bool f = Value == 1;
+			bool stored = Value == 1;
 
 			switch (_operation)
 			{
 				case LogicOperator.And:
 				{
 					// Example: a true and b false gives 0, so a stored 1 becomes 0.
-					if ((a && b) != f)
+					if ((a && b) != stored)
 					{
 						Value = (a && b) ? 1 : 0;
 					}
@@ -36,7 +36,7 @@ namespace Extra.Cola.Components
 				}
 				case LogicOperator.Or:
 				{
-					if ((a || b) != f)
+					if ((a || b) != stored)
 					{
 						Value = (a || b) ? 1 : 0;
 					}
@@ -44,7 +44,7 @@ namespace Extra.Cola.Components
 				}
 				case LogicOperator.Xor:
 				{
-					if ((a ^ b) != f)
+					if ((a ^ b) != stored)
 					{
 						Value = (a ^ b) ? 1 : 0;
 					}
