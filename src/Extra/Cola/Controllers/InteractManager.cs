@@ -53,26 +53,26 @@ namespace Extra.Cola.Controllers
 
 		public bool Check(Vector2 position)
 		{
-			IInteractable tmpInteractable = null;
+			IInteractable best         = null;
 			// The sentinel means priorities at or below -100000 can never be picked.
-			int           tmpPriority     = -100000;
+			int           bestPriority = -100000;
 			
 			for (int i = 0, imax = _interactables.Count; i < imax; i++)
 			{
 				// The comparison is strict, so on equal priority the earliest registered object
 				// wins.
-				if (_priorities[i] > tmpPriority && _interactables[i].Overlap(position))
+				if (_priorities[i] > bestPriority && _interactables[i].Overlap(position))
 				{
-					tmpInteractable = _interactables[i];
-					tmpPriority     = _priorities[i];
+					best         = _interactables[i];
+					bestPriority = _priorities[i];
 				}
 			}
 
-			if (tmpInteractable != null)
+			if (best != null)
 			{
 				// Only one object receives Interact per click. The return value tells whether any
 				// did.
-				tmpInteractable.Interact();
+				best.Interact();
 				return true;
 			}
 
