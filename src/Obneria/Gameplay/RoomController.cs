@@ -146,12 +146,12 @@ namespace Obneria.Gameplay {
       
       // Analytics use the number from LevelsController, which can differ from index + 1.
       var levelNumber = _levelsController.GetLevelNumber(index) + 1;
-      string someJson = 
+      string startLevelJson = 
         "{" +
         "\"Level_number\":" + 
         "\"" + (levelNumber).ToString("d3") + "\"" +
         "}";
-      Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.StartLevel, someJson);
+      Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.StartLevel, startLevelJson);
       D.Plain("GAME.level.start -- { \"" + (levelNumber).ToString("d3") + "\"}").Red.Log();
 
       DestroyCurrentLevel();
@@ -256,7 +256,7 @@ namespace Obneria.Gameplay {
       D.Log("time " + mapTime);
 
       var levelNumber = _levelsController.GetLevelNumber(_currentRoomIndex) + 1;
-      string someJson2 = 
+      string completeLevelJson = 
         "{" +
         "\"Level_number\":" + 
         "{" +
@@ -264,7 +264,7 @@ namespace Obneria.Gameplay {
         "\"" + mapTime + "\"" +
         "}" +
         "}";
-      Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.CompleteLevel, someJson2);
+      Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.CompleteLevel, completeLevelJson);
       D.Plain("GAME.level.complete -- { \"" + levelNumber + "\"}").Red.Log();
 
       Acme.LocalNotification.LocalNotificationsManager.CancelLevelNotif();

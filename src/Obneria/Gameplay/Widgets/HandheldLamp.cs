@@ -123,7 +123,7 @@ namespace Obneria.Gameplay.Widgets {
    if (_numbelLevel != string.Empty)
    {
     Extra.Acme.ActionList.Instance._listTrueAction.Add(_numbelStep);
-    string someJson = 
+    string actionJson = 
      "{" +
      "\"Level_number\":" + 
      "{" +
@@ -134,8 +134,8 @@ namespace Obneria.Gameplay.Widgets {
      "}" +
      "}" +
      "}";
-    Debug.Log(someJson);
-    Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.Action, someJson);
+    Debug.Log(actionJson);
+    Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.Action, actionJson);
    }
   }
 

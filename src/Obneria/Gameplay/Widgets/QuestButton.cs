@@ -35,7 +35,7 @@ namespace Obneria.Gameplay.Widgets {
    else if (_door)
    {
     _roomController.PlaySoundDoorClosed();
-    string someJson = 
+    string errorActionJson = 
      "{" +
      "\"Level_number\":" + 
      "{" +
@@ -48,8 +48,8 @@ namespace Obneria.Gameplay.Widgets {
      "}" +
      "}" +
      "}";
-    Debug.Log(someJson);
-    Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.ErrorAction, someJson);
+    Debug.Log(errorActionJson);
+    Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.ErrorAction, errorActionJson);
    }
   }
 
