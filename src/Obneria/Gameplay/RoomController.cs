@@ -189,10 +189,10 @@ namespace Obneria.Gameplay {
     public void SendPushLevel(int index)
     {
       TimeSpan timeBefor;
-      TimeSpan perech7 = new TimeSpan(17, 0, 0);
+      TimeSpan reminderTime = new TimeSpan(17, 0, 0);
       TimeSpan timeMid = new TimeSpan(24, 0, 0);
       TimeSpan timeNow = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, (DateTime.Now).Second);
-      timeBefor = (timeMid - timeNow) + perech7;
+      timeBefor = (timeMid - timeNow) + reminderTime;
       _localNotificationsManager.Level1_SendNotification((long)timeBefor.TotalSeconds);
       D.Log("-------------Послали Пуш!--------");
     }
