@@ -361,8 +361,7 @@ public class MapUi : Prefab
 		// The panel corner is read once and cached; Vector3.zero means not yet measured.
 		if (_heightPanel == Vector3.zero)
 		{
-			var corners = _map.GetComponent<UIScrollView>().panel.worldCorners;
-			_heightPanel = corners[0];
+			_heightPanel = _map.GetComponent<UIScrollView>().panel.worldCorners[0];
 		}
 
 		_highLevelY = _map.GetMaxYLevel(openLevels);

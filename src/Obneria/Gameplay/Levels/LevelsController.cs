@@ -261,8 +261,7 @@ namespace Obneria.Gameplay.Levels
         
         public int[] GetTrasitions(int level)
         {
-            var room = _levelsMap.GetRoom(level);
-            return room.Transitions;
+            return _levelsMap.GetRoom(level).Transitions;
         }
 
     }
