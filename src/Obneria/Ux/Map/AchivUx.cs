@@ -102,45 +102,45 @@ namespace Obneria.Ux.Map
             int group = 0;
             while (quests.Exists(x => x.Group == group))
             {
-                var items = new AchivForDraw();
-                List<QuestEntry> quests1 = quests.FindAll(x => x.Group == group);
+                var forDraw = new AchivForDraw();
+                List<QuestEntry> groupQuests = quests.FindAll(x => x.Group == group);
                 int i = 0;
                 // Skips the leading Done steps; i becomes the first step not yet done.
-                for (; i < quests1.Count && quests1[i].State == QuestState.Done; i++)
+                for (; i < groupQuests.Count && groupQuests[i].State == QuestState.Done; i++)
                 {
                 }
 
-                if (i < quests1.Count)
+                if (i < groupQuests.Count)
                 {
-                    QuestEntry questEntry = quests1[i];
-                    items.Uid = questEntry.Uid;
-                    items.Name = _localizationManager.GetByKey(questEntry.Uid);
-                    items.Progress =
+                    QuestEntry questEntry = groupQuests[i];
+                    forDraw.Uid = questEntry.Uid;
+                    forDraw.Name = _localizationManager.GetByKey(questEntry.Uid);
+                    forDraw.Progress =
                         (int)_statisticsManager.GetEntry(questEntry.Conditions[0].Key)
                             .Total;
                     // The target comes from the quest database, while progress comes from the live
                     // statistic named by the first condition.
-                    items.EndValue = (int)_questsDatabase.Get(questEntry.Uid).Conditions[0].Value;
-                    items.CurrentLevel = i;
-                    items.IsCanTakePrize = questEntry.State == QuestState.Finished;
+                    forDraw.EndValue = (int)_questsDatabase.Get(questEntry.Uid).Conditions[0].Value;
+                    forDraw.CurrentLevel = i;
+                    forDraw.IsCanTakePrize = questEntry.State == QuestState.Finished;
                 }
                 else
                 {
                     // When every step is done the third step (index 2) is shown with EndValue -1
                     // as the completed mark, so each group needs at least three quests.
                     i = 2;
-                    QuestEntry questEntry = quests1[i];
-                    items.Uid = questEntry.Uid;
-                    items.Name = _localizationManager.GetByKey(questEntry.Uid);
-                    items.Progress =
+                    QuestEntry questEntry = groupQuests[i];
+                    forDraw.Uid = questEntry.Uid;
+                    forDraw.Name = _localizationManager.GetByKey(questEntry.Uid);
+                    forDraw.Progress =
                         (int)_statisticsManager.GetEntry(questEntry.Conditions[0].Key)
                             .Total;
-                    items.EndValue = -1;
-                    items.CurrentLevel = 2;
-                    items.IsCanTakePrize = false;
+                    forDraw.EndValue = -1;
+                    forDraw.CurrentLevel = 2;
+                    forDraw.IsCanTakePrize = false;
                 }
 
-                _achivForDraws.Add(items);
+                _achivForDraws.Add(forDraw);
 
                 group++;
             }
