@@ -315,9 +315,7 @@ namespace Obneria.Ux.Map
 
             // This assumes the group has an entry with the requested Index. Find returns null
             // otherwise, and reading State would then throw.
-            System.Collections.Generic.List<QuestEntry> _tmpAchivs=achivs.FindAll(x=> x.Group==group);
-            QuestEntry _tmpAchiv=_tmpAchivs.Find(x=> x.Index==index);
-            return _tmpAchiv.State;
+            return achivs.FindAll(x=> x.Group==group).Find(x=> x.Index==index).State;
 
 
         }
@@ -532,8 +530,7 @@ namespace Obneria.Ux.Map
         {
             D.Plain("OnSelect",_level).Blue.Log();
             // The AppMetrica payload is built by hand as JSON, with the level index as a string.
-            string _event="{\"btn_lvl\": \""+_level+"\"}";
-            Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.Menu,_event);
+            Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.Menu,"{\"btn_lvl\": \""+_level+"\"}");
             _roomController.LoadLevel(_level);
             _transitions.Game.Fire();
         }
