@@ -252,13 +252,13 @@ namespace Obneria.Ux.Map
             if(_startLevel>=0)return _startLevel;
             // This is the sum of level counts of all earlier maps. For example, maps of 20 and 25
             // levels put map 2 at index 45.
-            int load=0;
+            int startLevel=0;
             for(var i=0;i<_currentMap;i++)
             {
-                load+=_levelsController.GetLevelsOnMap(i);
+                startLevel+=_levelsController.GetLevelsOnMap(i);
             }
-            _startLevel=load;
-            return load;
+            _startLevel=startLevel;
+            return startLevel;
         }
 
         private void OnFinishAchiv(string questName)
@@ -331,7 +331,7 @@ namespace Obneria.Ux.Map
 
         private void RefreshWarShadow()
         {
-            System.Collections.Generic.List<int> _availableLevels=new System.Collections.Generic.List<int>();
+            System.Collections.Generic.List<int> availableLevels=new System.Collections.Generic.List<int>();
             // The upper bound includes one extra slot past the last level, the stairs slot, so the
             // first level of the next map is shaded too.
             for(var i=GetStartLevelForCurrentMap();i<GetStartLevelForCurrentMap()+ _levelsController.GetLevelsOnMap(_currentMap)+1;i++)
@@ -347,12 +347,12 @@ namespace Obneria.Ux.Map
                 }
                 if(_levelsController.GetLevelState(i)!= LevelStates.Close)
                 {
-                    _availableLevels.Add(i-GetStartLevelForCurrentMap());
+                    availableLevels.Add(i-GetStartLevelForCurrentMap());
                 }
             }
             // Only slots that are not Close are passed on, so scrolling can never go past the
             // furthest reachable level.
-            _view.SetLimitScroll(_availableLevels);
+            _view.SetLimitScroll(availableLevels);
         }
         
         private void OnCloseToothPanel()
