@@ -29,12 +29,12 @@ namespace Obneria.Ux
 
         private bool _isActiveHelp;
 
-        public HelpUx(HelpUI view,Transitions transitions, LocalizationManager localization, RoomController _roomController) : base(view)
+        public HelpUx(HelpUI view,Transitions transitions, LocalizationManager localization, RoomController roomController) : base(view)
         {
             _view = view;
             _transitions = transitions;
             _localization = localization;
-            this._roomController = _roomController;
+            _roomController = roomController;
         }
 
         public override void Listen()

@@ -58,7 +58,7 @@ namespace Obneria.Ux
         [Inject]
         public Menu(Transitions transitions, global::Obneria.Ui.Menu view, BannerController banners, PaidAdvertise adSdk, 
             MusicPlayer player,LocalizationManager localizationManager,RoomController roomController,
-            global::Acme.Merchant.MerchantInventory inventory,LevelsController _levelsController,IDataService dataService,
+            global::Acme.Merchant.MerchantInventory inventory,LevelsController levelsController,IDataService dataService,
             QuestManager questManager,DailyPresent dailyPresent)
             : base(view)
         {
@@ -69,7 +69,7 @@ namespace Obneria.Ux
             _localizationManager = localizationManager;
             _roomController = roomController;
             _inventory = inventory;
-            this._levelsController = _levelsController;
+            _levelsController = levelsController;
             _dataService = dataService;
             _questManager = questManager;
             _dailyPresent = dailyPresent;
