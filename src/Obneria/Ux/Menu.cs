@@ -126,18 +126,18 @@ namespace Obneria.Ux
 
         private void OnStartGame()
         {
-            string _event;
+            string eventJson;
              if (_roomController.MaxLevel > 1)
             {
-                _event="{\"btn_new\": \"Click Continue Game\"}";
+                eventJson="{\"btn_new\": \"Click Continue Game\"}";
             }else
             {
-                _event="{\"btn_new\": \"Click New Game\"}";
+                eventJson="{\"btn_new\": \"Click New Game\"}";
             }
             // The start level is set before the analytics event and the switch to the game.
             _roomController.SetStartLevel();
-            Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.Menu,_event);
-            D.Log(_event);
+            Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.Menu,eventJson);
+            D.Log(eventJson);
             _transitions.Game.Fire();
             
         }
