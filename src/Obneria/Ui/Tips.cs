@@ -59,16 +59,16 @@ namespace Obneria.Ui
         }
 
         /// <summary>
-        /// number is a zero-based hint index from 0 to 3 and must be a valid index into _showTips;
+        /// number is a zero-based hint index from 0 to 3 and must be a valid index into shownTips;
         /// at 3 the hint number label is blanked and the get-hint caption is left unchanged.
         /// </summary>
-        public void SetTipNumber(string text, int number,bool[] _showTips)
+        public void SetTipNumber(string text, int number,bool[] shownTips)
         {
             if (number != 3)
                 _getTipNumber.text = text + " #" + (number + 1);
-            // && binds tighter than ||, so this reads (!_showTips[number] && number == 0) ||
+            // && binds tighter than ||, so this reads (!shownTips[number] && number == 0) ||
             // number == 3.
-            if (!_showTips[number] && number == 0||number == 3)
+            if (!shownTips[number] && number == 0||number == 3)
                 _tipNumber.text = " ";
             else
                 _tipNumber.text = (number + 1).ToString();
@@ -89,7 +89,7 @@ namespace Obneria.Ui
             // The right arrow is shown filled only below the last index and only when the current
             // hint has already been shown; number < 3 is tested first, so the array is not read
             // when number is 3.
-            if (number < 3 && _showTips[number])
+            if (number < 3 && shownTips[number])
                 {
                     _arrowRightEmpty.active = false;
                     _arrowRightFull.active = true;
@@ -149,9 +149,9 @@ namespace Obneria.Ui
         /// </summary>
         private void HideTipPictures()
         {
-            foreach (GameObject t in _tipPictureObjects)
-                if (t != null)
-                    t.Deactivate();
+            foreach (GameObject picture in _tipPictureObjects)
+                if (picture != null)
+                    picture.Deactivate();
         }
 
         /// <summary>
