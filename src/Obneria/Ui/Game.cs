@@ -80,10 +80,10 @@ namespace Obneria.Ui
 			return _hand.GetCurrentController();
 		}
 
-		public void SetLevelName(String level, int index)
+		public void SetLevelName(String title, int number)
 		{
 			// Pads to two digits: "Level" with 7 gives "Level07".
-			_levelName.text = level + (index < 10 ? "0" + index : index.ToString());
+			_levelName.text = title + (number < 10 ? "0" + number : number.ToString());
 		}
 
 		public void ShowPauseButton(bool show)
