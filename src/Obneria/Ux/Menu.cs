@@ -58,7 +58,7 @@ namespace Obneria.Ux
         [Inject]
         public Menu(Transitions transitions, global::Obneria.Ui.Menu view, BannerController banners, PaidAdvertise adSdk, 
             MusicPlayer player,LocalizationManager localizationManager,RoomController roomController,
-            global::Acme.Merchant.MerchantInventory inventory,LevelsController _levelsController,IDataService dataService,
+            global::Acme.Merchant.MerchantInventory inventory,LevelsController levelsController,IDataService dataService,
             QuestManager questManager,DailyPresent dailyPresent)
             : base(view)
         {
@@ -69,7 +69,7 @@ namespace Obneria.Ux
             _localizationManager = localizationManager;
             _roomController = roomController;
             _inventory = inventory;
-            this._levelsController = _levelsController;
+            _levelsController = levelsController;
             _dataService = dataService;
             _questManager = questManager;
             _dailyPresent = dailyPresent;
@@ -126,18 +126,18 @@ namespace Obneria.Ux
 
         private void OnStartGame()
         {
-            string _event;
+            string eventJson;
              if (_roomController.MaxLevel > 1)
             {
-                _event="{\"btn_new\": \"Click Continue Game\"}";
+                eventJson="{\"btn_new\": \"Click Continue Game\"}";
             }else
             {
-                _event="{\"btn_new\": \"Click New Game\"}";
+                eventJson="{\"btn_new\": \"Click New Game\"}";
             }
             // The start level is set before the analytics event and the switch to the game.
             _roomController.SetStartLevel();
-            Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.Menu,_event);
-            D.Log(_event);
+            Extra.Acme.AppMetrica.SendEventJson(Extra.Acme.AppMetrica.AppMetricaEvents.Menu,eventJson);
+            D.Log(eventJson);
             _transitions.Game.Fire();
             
         }
