@@ -7,7 +7,6 @@ using Obneria.Puzzles;
 using Obneria.Puzzles.Components;
 using Obneria.Puzzles.Enums;
 using Obneria.Puzzles.Settings;
-using Obneria.Puzzles.Settings.Obneria.Puzzles.Settings;
 using Obneria.Puzzles.Views;
 using Obneria.Settings;
 using Obneria.Ui.Components;

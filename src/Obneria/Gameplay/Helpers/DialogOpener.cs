@@ -6,7 +6,6 @@ using Obneria.Gameplay.Helpers.Enums;
 using Obneria.Puzzles.Components;
 using Obneria.Puzzles.Controllers;
 using Obneria.Puzzles.Settings;
-using Obneria.Puzzles.Settings.Obneria.Puzzles.Settings;
 using UnityEngine;
 
 namespace Obneria.Gameplay.Helpers

@@ -4,7 +4,7 @@ using Extra.Acme.Gui.Interfaces;
 using Extra.Acme.Helpers;
 using Obneria.Gameplay.Widgets;
 using Obneria.Puzzles.Components;
-using Obneria.Puzzles.Settings.Obneria.Puzzles.Settings;
+using Obneria.Puzzles.Settings;
 using UnityEngine;
 
 namespace Obneria.Puzzles.Views

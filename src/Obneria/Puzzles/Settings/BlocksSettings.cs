@@ -1,9 +1,9 @@
 using UnityEngine;
 
-namespace Obneria.Puzzles.Settings.Obneria.Puzzles.Settings
+namespace Obneria.Puzzles.Settings
 {
   /// <summary>
-  /// Inspector data for the block puzzle; the namespace repeats its own path.
+  /// Inspector data for the block puzzle.
   /// </summary>
   public class BlocksSettings : MonoBehaviour 
   {
