@@ -8,7 +8,7 @@ namespace Obneria.Puzzles.Settings
   public class BlocksSettings : MonoBehaviour 
   {
     public int DestinationY;
-    public global::Obneria.Puzzles.Components.ButtonBlocks BlockPrefab;
+    public Obneria.Puzzles.Components.ButtonBlocks BlockPrefab;
     public Block[] Blocks;
 
     public int BlocksSize()

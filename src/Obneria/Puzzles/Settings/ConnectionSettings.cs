@@ -8,12 +8,12 @@ namespace Obneria.Puzzles.Settings
   public class ConnectionSettings : MonoBehaviour
   {
     [Header("Graphic Elements")]
-    public global::Obneria.Puzzles.Components.ConnectionBlock BlockPrefab;
+    public Obneria.Puzzles.Components.ConnectionBlock BlockPrefab;
     public GameObject ScrewPrefab;
 
     [Header("Field")]
     public int FieldWidth;
     public int FieldHeight;
-    public global::Obneria.Puzzles.Components.ConnectionBlock.Block[] _dynamiteBlocks;
+    public Obneria.Puzzles.Components.ConnectionBlock.Block[] _dynamiteBlocks;
   }
 }

@@ -7,9 +7,9 @@ namespace Obneria.Puzzles.Settings
   /// </summary>
   public class DominoSettings : MonoBehaviour
   {
-    public global::Obneria.Puzzles.Components.Domino DominoPrefab;
-    public global::Obneria.Puzzles.Components.Domino.Numbers[] StartDominoInCorners;
-    public global::Obneria.Puzzles.Components.Domino.Numbers[] StartDominoInCenter;
+    public Obneria.Puzzles.Components.Domino DominoPrefab;
+    public Obneria.Puzzles.Components.Domino.Numbers[] StartDominoInCorners;
+    public Obneria.Puzzles.Components.Domino.Numbers[] StartDominoInCenter;
 
   }
 }

@@ -6,7 +6,7 @@ namespace Obneria.Puzzles.Settings
   public class PlumberSettings : MonoBehaviour 
   {
     public int FieldSize;
-    public global::Obneria.Puzzles.Components.ButtonPlumber ButtonPlumber;
+    public Obneria.Puzzles.Components.ButtonPlumber ButtonPlumber;
     public PlumberWinPath[] WinPath;
   }
 
