@@ -25,10 +25,9 @@ namespace Obneria.Puzzles.InternalPuzzles
                 // This fires on every frame while the object stays below the line, not only once.
                 _onDown?.Invoke();
             }
-            float accelX = Input.acceleration.x;
             // Tilt is scaled by 20 and clamped to ±16, so about 0.8 g sideways counts as a full
             // side.
-            _angle = accelX * 20.0f;
+            _angle = Input.acceleration.x * 20.0f;
             if (_angle >= 16.0f)
             {
                 _angle = 16.0f;

@@ -51,8 +51,7 @@ namespace Obneria.Puzzles.InternalPuzzles
                 _endRotate = true;
                 return;
             }
-            float accelX = Input.acceleration.x;
-            _angle = accelX;
+            _angle = Input.acceleration.x;
             if (_side == 0)
             {
                 if (_angle >= _needTilt ||
