@@ -88,7 +88,7 @@ namespace Obneria.Puzzles.InternalPuzzles
         private void CreateBubbles()
         {
             _bubbles = new Bubble[8];
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < _bubbles.Length; i++)
             {
                 // Two bubbles per colour: slots 0 and 1 get colour 0, and so on up to colour 3.
                 CreateBubble(i, i/2);
