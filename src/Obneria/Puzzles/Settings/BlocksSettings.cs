@@ -1,14 +1,14 @@
 using UnityEngine;
 
-namespace Obneria.Puzzles.Settings.Obneria.Puzzles.Settings
+namespace Obneria.Puzzles.Settings
 {
   /// <summary>
-  /// Inspector data for the block puzzle; the namespace repeats its own path.
+  /// Inspector data for the block puzzle.
   /// </summary>
   public class BlocksSettings : MonoBehaviour 
   {
     public int DestinationY;
-    public global::Obneria.Puzzles.Components.ButtonBlocks BlockPrefab;
+    public Obneria.Puzzles.Components.ButtonBlocks BlockPrefab;
     public Block[] Blocks;
 
     public int BlocksSize()
