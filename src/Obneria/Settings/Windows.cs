@@ -29,11 +29,7 @@ namespace Obneria.Settings
         public WiresLock WiresLock;
         public CompassLock CompassLock;
         public BarleyBreakLock BarleyBreakLock;
-        /// <summary>
-        /// The fully qualified name is needed because this type sits in a nested namespace with the
-        /// same path.
-        /// </summary>
-        public global::Obneria.Puzzles.Views.Obneria.Puzzles.Views.BarleyBreakLock2 BarleyBreakLock2;
+        public BarleyBreakLock2 BarleyBreakLock2;
         public CellsLock CellsLock;
         public RotaryBoxes RotaryBoxes;
         public LabyrinthLock LabyrinthLock;

@@ -5,7 +5,6 @@ using Plugins.Extensions.Zenject.Source.Usage;
 using Obneria.Puzzles.Interfaces;
 using Obneria.Puzzles.Settings;
 using Obneria.Puzzles.Views;
-using Obneria.Puzzles.Views.Obneria.Puzzles.Views;
 using Obneria.Signals;
 using UnityEngine;
 

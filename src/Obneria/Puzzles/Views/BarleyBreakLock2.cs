@@ -6,7 +6,7 @@ using Obneria.Puzzles.Components;
 using Obneria.Puzzles.Settings;
 using UnityEngine;
 
-namespace Obneria.Puzzles.Views.Obneria.Puzzles.Views
+namespace Obneria.Puzzles.Views
 {
     public class BarleyBreakLock2 : Prefab
     {
