@@ -266,15 +266,15 @@ namespace Obneria.Puzzles.Views
         /// </summary>
         private bool WinDetect(List<int> path)
         {
-            int d = 0;
+            int dynamiteCount = 0;
             for (int i = 0; i < path.Count; i++)
             {
                 if (_blocks[path[i]].GetType() == ConnectionBlock.TypeConnection.Dynamite)
-                    d++;
+                    dynamiteCount++;
             }
 
-            D.Plain(d).Red.Log();
-            return _quantityDynamite == d;
+            D.Plain(dynamiteCount).Red.Log();
+            return _quantityDynamite == dynamiteCount;
         }
         
         /// <summary>
@@ -287,56 +287,56 @@ namespace Obneria.Puzzles.Views
             // no win.
             if (_blocks[index].GetType() == ConnectionBlock.TypeConnection.Empty) return;
             
-            List<int> temp = new List<int>();
+            List<int> neighbours = new List<int>();
             // The six candidates are the blocks that share an endpoint with this one: two
             // horizontal and one vertical at each end.
             if (_blocks[index].GetBlock().Vertical)
             {
-                int b = FindBlock(index, false, _blocks[index].GetBlock().FromX - 1, _blocks[index].GetBlock().FromY);
-                if (b != -1) temp.Add(b);
-                b = FindBlock(index, false, _blocks[index].GetBlock().FromX, _blocks[index].GetBlock().FromY);
-                if (b != -1) temp.Add(b);
-                b = FindBlock(index, true, _blocks[index].GetBlock().FromX, _blocks[index].GetBlock().FromY - 1);
-                if (b != -1) temp.Add(b);
-                b = FindBlock(index, false, _blocks[index].GetBlock().FromX - 1, _blocks[index].GetBlock().FromY + 1);
-                if (b != -1) temp.Add(b);
-                b = FindBlock(index, false, _blocks[index].GetBlock().FromX, _blocks[index].GetBlock().FromY + 1);
-                if (b != -1) temp.Add(b);
-                b = FindBlock(index, true, _blocks[index].GetBlock().FromX, _blocks[index].GetBlock().FromY + 1);
-                if (b != -1) temp.Add(b);
+                int neighbour = FindBlock(index, false, _blocks[index].GetBlock().FromX - 1, _blocks[index].GetBlock().FromY);
+                if (neighbour != -1) neighbours.Add(neighbour);
+                neighbour = FindBlock(index, false, _blocks[index].GetBlock().FromX, _blocks[index].GetBlock().FromY);
+                if (neighbour != -1) neighbours.Add(neighbour);
+                neighbour = FindBlock(index, true, _blocks[index].GetBlock().FromX, _blocks[index].GetBlock().FromY - 1);
+                if (neighbour != -1) neighbours.Add(neighbour);
+                neighbour = FindBlock(index, false, _blocks[index].GetBlock().FromX - 1, _blocks[index].GetBlock().FromY + 1);
+                if (neighbour != -1) neighbours.Add(neighbour);
+                neighbour = FindBlock(index, false, _blocks[index].GetBlock().FromX, _blocks[index].GetBlock().FromY + 1);
+                if (neighbour != -1) neighbours.Add(neighbour);
+                neighbour = FindBlock(index, true, _blocks[index].GetBlock().FromX, _blocks[index].GetBlock().FromY + 1);
+                if (neighbour != -1) neighbours.Add(neighbour);
             }
             else
             {
-                int b = FindBlock(index, false, _blocks[index].GetBlock().FromX - 1, _blocks[index].GetBlock().FromY);
-                if (b != -1) temp.Add(b);
-                b = FindBlock(index, true, _blocks[index].GetBlock().FromX, _blocks[index].GetBlock().FromY - 1);
-                if (b != -1) temp.Add(b);
-                b = FindBlock(index, true, _blocks[index].GetBlock().FromX, _blocks[index].GetBlock().FromY);
-                if (b != -1) temp.Add(b);
-                b = FindBlock(index, true, _blocks[index].GetBlock().FromX + 1, _blocks[index].GetBlock().FromY - 1);
-                if (b != -1) temp.Add(b);
-                b = FindBlock(index, true, _blocks[index].GetBlock().FromX + 1, _blocks[index].GetBlock().FromY);
-                if (b != -1) temp.Add(b);
-                b = FindBlock(index, false, _blocks[index].GetBlock().FromX + 1, _blocks[index].GetBlock().FromY);
-                if (b != -1) temp.Add(b);
+                int neighbour = FindBlock(index, false, _blocks[index].GetBlock().FromX - 1, _blocks[index].GetBlock().FromY);
+                if (neighbour != -1) neighbours.Add(neighbour);
+                neighbour = FindBlock(index, true, _blocks[index].GetBlock().FromX, _blocks[index].GetBlock().FromY - 1);
+                if (neighbour != -1) neighbours.Add(neighbour);
+                neighbour = FindBlock(index, true, _blocks[index].GetBlock().FromX, _blocks[index].GetBlock().FromY);
+                if (neighbour != -1) neighbours.Add(neighbour);
+                neighbour = FindBlock(index, true, _blocks[index].GetBlock().FromX + 1, _blocks[index].GetBlock().FromY - 1);
+                if (neighbour != -1) neighbours.Add(neighbour);
+                neighbour = FindBlock(index, true, _blocks[index].GetBlock().FromX + 1, _blocks[index].GetBlock().FromY);
+                if (neighbour != -1) neighbours.Add(neighbour);
+                neighbour = FindBlock(index, false, _blocks[index].GetBlock().FromX + 1, _blocks[index].GetBlock().FromY);
+                if (neighbour != -1) neighbours.Add(neighbour);
             }
 
-            if (temp.Count == 0) return;
+            if (neighbours.Count == 0) return;
             
             for (int i = 0; i < _path.Count; i++)
             {
-                temp.RemoveAll(x => x == _path[i]);
+                neighbours.RemoveAll(x => x == _path[i]);
             }
 
             // The terminals are never added to the path, so each search cannot loop back through
             // either start block.
-            temp.Remove(0);
-            temp.Remove(_fieldSize);
-            _path.AddRange(temp);
+            neighbours.Remove(0);
+            neighbours.Remove(_fieldSize);
+            _path.AddRange(neighbours);
             
-            for (int i = 0; i < temp.Count; i++)
+            for (int i = 0; i < neighbours.Count; i++)
             {
-                ToNextPoint(temp[i]);
+                ToNextPoint(neighbours[i]);
             }
         }
 
