@@ -219,14 +219,14 @@ namespace Obneria.Puzzles.Views
         /// </summary>
         public Domino.Numbers[] GetSequence()
         {
-            Domino.Numbers[] s = new Domino.Numbers[_blocks.Length+1];
-            for (int i = 0; i < s.Length-1; i++)
+            Domino.Numbers[] sequence = new Domino.Numbers[_blocks.Length+1];
+            for (int i = 0; i < sequence.Length-1; i++)
             {
                 if (_blocks[i].GetCurrentPlace() == -1) return null;
-                s[_blocks[i].GetCurrentPlace()] = new Domino.Numbers(_blocks[i].GetNumber1(), _blocks[i].GetNumber2());
+                sequence[_blocks[i].GetCurrentPlace()] = new Domino.Numbers(_blocks[i].GetNumber1(), _blocks[i].GetNumber2());
             }
             
-            return s;
+            return sequence;
         }
     }
 }
