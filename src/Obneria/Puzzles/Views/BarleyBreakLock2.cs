@@ -95,9 +95,8 @@ namespace Obneria.Puzzles.Views
 			_cells = new ButtonBarleyBreak2[settings.StartPosition.Length];
 
 			var index = 0;
-			var cells = _square.GetComponentsInChildren<ButtonBarleyBreak2>();
 
-			foreach (var cell in cells)
+			foreach (var cell in _square.GetComponentsInChildren<ButtonBarleyBreak2>())
 			{
 				_cells[index] = cell;
 

@@ -112,9 +112,8 @@ namespace Obneria.Puzzles.Views
             _cells = new UISprite[settings.StartPosition.Length];
 
             var index = 0;
-            var cells = _square.GetComponentsInChildren<UISprite>();
 
-            foreach (var cell in cells)
+            foreach (var cell in _square.GetComponentsInChildren<UISprite>())
             {
                 _cells[index] = cell;
 

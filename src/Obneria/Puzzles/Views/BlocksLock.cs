@@ -90,9 +90,7 @@ namespace Obneria.Puzzles.Views
 			// ends up holding the new blocks.
 			_blocks = blocks;
 
-			var length = _blocks.Length;
-
-			for (int i = 0; i < length; i++)
+			for (int i = 0; i < _blocks.Length; i++)
 			{
 				_blocks[i] = Instantiate(settings.BlockPrefab, transform, false);
 
