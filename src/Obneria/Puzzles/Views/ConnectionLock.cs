@@ -164,10 +164,10 @@ namespace Obneria.Puzzles.Views
                     // staying in the scene.
                     _screws[x * settings.FieldHeight*2+y] = Instantiate(settings.ScrewPrefab, _basis.transform, false);
                     _screws[x * settings.FieldHeight*2+y].transform.localPosition =
-                        (Vector3)(GetCoords(settings.FieldWidth, settings.FieldHeight, x, y, true)-new Vector2(0, 50));
+                        GetCoords(settings.FieldWidth, settings.FieldHeight, x, y, true)-new Vector2(0, 50);
                     _screws[x * settings.FieldHeight*2+y+1] = Instantiate(settings.ScrewPrefab, _basis.transform, false);
                     _screws[x * settings.FieldHeight*2+y+1].transform.localPosition =
-                        (Vector3)(GetCoords(settings.FieldWidth, settings.FieldHeight, x, y, true)+new Vector2(0, 50));
+                        GetCoords(settings.FieldWidth, settings.FieldHeight, x, y, true)+new Vector2(0, 50);
                 }
             }
         }
