@@ -6,7 +6,7 @@ using Obneria.Puzzles.Components;
 using Obneria.Puzzles.Settings;
 using UnityEngine;
 
-namespace Obneria.Puzzles.Views.Obneria.Puzzles.Views
+namespace Obneria.Puzzles.Views
 {
     public class BarleyBreakLock2 : Prefab
     {
@@ -95,9 +95,8 @@ namespace Obneria.Puzzles.Views.Obneria.Puzzles.Views
 			_cells = new ButtonBarleyBreak2[settings.StartPosition.Length];
 
 			var index = 0;
-			var cells = _square.GetComponentsInChildren<ButtonBarleyBreak2>();
 
-			foreach (var cell in cells)
+			foreach (var cell in _square.GetComponentsInChildren<ButtonBarleyBreak2>())
 			{
 				_cells[index] = cell;
 
